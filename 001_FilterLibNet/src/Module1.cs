@@ -1,0 +1,1124 @@
+#pragma warning disable 105
+using b;
+using System;
+using System.Diagnostics;
+using System.Runtime.CompilerServices;
+using System.Runtime.ConstrainedExecution;
+using System.Runtime.InteropServices;
+using System.Security;
+using System.Threading;
+#pragma warning restore 105
+
+namespace FilterLibNet
+{
+    internal partial class Module1
+    {
+        /// <summary>
+        /// Pointers in this file are stored and read as 32-bit ints. Every offset and size here
+        /// therefore assumes 4-byte pointers.
+        /// </summary>
+        internal static unsafe void SeekIterator(std.jc** _It, std.jc* _UIt)
+        {
+            *(int*)_It = (int)_UIt;
+        }
+
+        internal static unsafe std.rf* InitPointerPair(std.rf* self, std._One_then_variadic_args_t tag, std.og* _Val1, FilterLibNet.list_param_proxy** value)
+        {
+            *(int*)self = *(int*)value;
+            return self;
+        }
+
+        internal static unsafe std.je* ToRawPointer(std.je* _Ptr)
+        {
+            return _Ptr;
+        }
+
+        internal static unsafe int IteratorDistance(std.je** _First, std.je** _Last, std.random_access_iterator_tag category)
+        {
+            // The byte difference between the two stored pointers is shifted right by 2, giving a
+            // count of 4-byte elements. Subtraction binds tighter than the shift, so this is (last
+            // - first) >> 2. For example, first at 0x1000 and last at 0x1010 give 16 bytes, which
+            // is 4 elements. If last precedes first, the arithmetic shift keeps the sign, so the
+            // result is negative.
+            return *(int*)_Last - *(int*)_First >> 2;
+        }
+
+        internal static unsafe std.je* RewrapIterator(std.je* _Src, int offset)
+        {
+            return _Src;
+        }
+
+        internal static unsafe void SeekIterator(std.je** _It, std.je* _UIt)
+        {
+            *(int*)_It = (int)_UIt;
+        }
+
+        internal static unsafe std.rg* InitPointerPair(std.rg* self, std._One_then_variadic_args_t tag, std.oi* _Val1, FilterLibNet.bool_param_proxy** value)
+        {
+            *(int*)self = *(int*)value;
+            return self;
+        }
+
+        internal static unsafe std.jg* ToRawPointer(std.jg* _Ptr)
+        {
+            return _Ptr;
+        }
+
+        internal static unsafe int IteratorDistance(std.jg** _First, std.jg** _Last, std.random_access_iterator_tag category)
+        {
+            return *(int*)_Last - *(int*)_First >> 2;
+        }
+
+        internal static unsafe std.jg* RewrapIterator(std.jg* _Src, int offset)
+        {
+            return _Src;
+        }
+
+        internal static unsafe void SeekIterator(std.jg** _It, std.jg* _UIt)
+        {
+            *(int*)_It = (int)_UIt;
+        }
+
+        internal static unsafe std.rh* InitPointerPair(std.rh* self, std._One_then_variadic_args_t tag, std.ok* _Val1, FilterLibNet.float_param_proxy** value)
+        {
+            *(int*)self = *(int*)value;
+            return self;
+        }
+
+        internal static unsafe std.ji* ToRawPointer(std.ji* _Ptr)
+        {
+            return _Ptr;
+        }
+
+        internal static unsafe int IteratorDistance(std.ji** _First, std.ji** _Last, std.random_access_iterator_tag category)
+        {
+            return *(int*)_Last - *(int*)_First >> 2;
+        }
+
+        internal static unsafe std.ji* RewrapIterator(std.ji* _Src, int offset)
+        {
+            return _Src;
+        }
+
+        internal static unsafe void SeekIterator(std.ji** _It, std.ji* _UIt)
+        {
+            *(int*)_It = (int)_UIt;
+        }
+
+        internal static unsafe std.ri* InitPointerPair(std.ri* self, std._One_then_variadic_args_t tag, std.om* _Val1, FilterLibNet.int_param_proxy** value)
+        {
+            *(int*)self = *(int*)value;
+            return self;
+        }
+
+        internal static unsafe brarerix.filter.@base.image_type* ToRawPointer(brarerix.filter.@base.image_type* _Ptr)
+        {
+            return _Ptr;
+        }
+
+        internal static unsafe int IteratorDistance(brarerix.filter.@base.image_type** _First, brarerix.filter.@base.image_type** _Last, std.random_access_iterator_tag category)
+        {
+            return *(int*)_Last - *(int*)_First >> 2;
+        }
+
+        internal static unsafe brarerix.filter.@base.image_type* RewrapIterator(brarerix.filter.@base.image_type* _Src, int offset)
+        {
+            return _Src;
+        }
+
+        /// <summary>
+        /// The tag object is returned unchanged. Only its type matters, because it picks the
+        /// raw-copy overloads.
+        /// </summary>
+        internal static unsafe std._Really_trivial_ptr_iterator_tag* GetPtrCategory(std._Really_trivial_ptr_iterator_tag* self, brarerix.filter.@base.image_type** first, brarerix.filter.@base.image_type** last)
+        {
+            return self;
+        }
+
+        internal static unsafe brarerix.filter.@base.image_type* UninitializedMove(brarerix.filter.@base.image_type* _First, brarerix.filter.@base.image_type* _Last, brarerix.filter.@base.image_type* _Dest, std.oe* allocator, std._Really_trivial_ptr_iterator_tag category, std.ek trivial)
+        {
+            // The range is copied as raw bytes, which is only correct for types that need no
+            // per-element construction. Precondition: _Last must not precede _First. A negative
+            // difference turns into a very large unsigned count. An empty range copies nothing and
+            // returns _Dest. For example, 3 elements of 4 bytes give byteCount 12, and the result
+            // is _Dest + 12, one past the last element written.
+            uint byteCount = (uint)(int)((byte*)_Last - (byte*)_First);
+            // memmove is used rather than a plain copy so that overlapping source and destination
+            // ranges still come out right.
+            memmove((void*)_Dest, (void*)_First, byteCount);
+            return (brarerix.filter.@base.image_type*)((byte*)_Dest + byteCount);
+        }
+
+        internal static unsafe void SeekIterator(brarerix.filter.@base.image_type** _It, brarerix.filter.@base.image_type* _UIt)
+        {
+            *(int*)_It = (int)_UIt;
+        }
+
+        internal static unsafe float* ToRawPointer(float* _Ptr)
+        {
+            return _Ptr;
+        }
+
+        internal static unsafe int IteratorDistance(float** _First, float** _Last, std.random_access_iterator_tag category)
+        {
+            return *(int*)_Last - *(int*)_First >> 2;
+        }
+
+        internal static unsafe float* RewrapIterator(float* _Src, int offset)
+        {
+            return _Src;
+        }
+
+        internal static unsafe std._Really_trivial_ptr_iterator_tag* GetPtrCategory(std._Really_trivial_ptr_iterator_tag* self, float** first, float** last)
+        {
+            return self;
+        }
+
+        internal static unsafe float* UninitializedMove(float* _First, float* _Last, float* _Dest, std.ob* allocator, std._Really_trivial_ptr_iterator_tag category, std.ek trivial)
+        {
+            uint byteCount = (uint)(int)((byte*)_Last - (byte*)_First);
+            memmove((void*)_Dest, (void*)_First, byteCount);
+            return (float*)((byte*)_Dest + byteCount);
+        }
+
+        internal static unsafe void SeekIterator(float** _It, float* _UIt)
+        {
+            *(int*)_It = (int)_UIt;
+        }
+
+        internal static unsafe brarerix.filter.@base.filter_handle** ForwardArg(brarerix.filter.@base.filter_handle** _Arg)
+        {
+            return _Arg;
+        }
+
+        internal static unsafe void DestroyRange(brarerix.filter.filter_factory* _First, brarerix.filter.filter_factory* _Last, std.xd* _Al, std.fe trait)
+        {
+            // Walks the half-open range [_First, _Last) with a fixed stride of 56 bytes. This
+            // matches the size freed in the filter_factory DeletingDestructor. Only the member at
+            // offset 16 is passed to cve; the other bytes need no teardown here. _Last must be
+            // _First plus a whole multiple of 56, or the != test never stops the loop. An empty
+            // range does nothing.
+            while (_First != _Last)
+            {
+                cve((std.wy*)((byte*)_First + 16));
+                _First = (brarerix.filter.filter_factory*)((byte*)_First + 56);
+            }
+        }
+
+        internal static unsafe FilterLibNet.j.__l2.eh* AddressOf(FilterLibNet.j.__l2.eh* _Val)
+        {
+            return _Val;
+        }
+
+        internal static unsafe FilterLibNet.j.__l2.ei* AddressOf(FilterLibNet.j.__l2.ei* _Val)
+        {
+            return _Val;
+        }
+
+        internal static unsafe FilterLibNet.g.__l2.ef* AddressOf(FilterLibNet.g.__l2.ef* _Val)
+        {
+            return _Val;
+        }
+
+        internal static unsafe FilterLibNet.g.__l2.eg* AddressOf(FilterLibNet.g.__l2.eg* _Val)
+        {
+            return _Val;
+        }
+
+        internal static unsafe FilterLibNet.f.__l2.ed* AddressOf(FilterLibNet.f.__l2.ed* _Val)
+        {
+            return _Val;
+        }
+
+        internal static unsafe FilterLibNet.f.__l2.ee* AddressOf(FilterLibNet.f.__l2.ee* _Val)
+        {
+            return _Val;
+        }
+
+        internal static unsafe FilterLibNet.l.__l2.eb* AddressOf(FilterLibNet.l.__l2.eb* _Val)
+        {
+            return _Val;
+        }
+
+        internal static unsafe FilterLibNet.l.__l2.ec* AddressOf(FilterLibNet.l.__l2.ec* _Val)
+        {
+            return _Val;
+        }
+
+        internal static unsafe FilterLibNet.o.__l2.ea* AddressOf(FilterLibNet.o.__l2.ea* _Val)
+        {
+            return _Val;
+        }
+
+        internal static unsafe std.yd* InitPointerPair(std.yd* self, std._One_then_variadic_args_t tag, FilterLibNet.o.__l2.ea* _Val1, brarerix.filter.@base.buffer_handle** value)
+        {
+            *(int*)self = *(int*)value;
+            return self;
+        }
+
+        internal static unsafe FilterLibNet.o.__l2.dz* AddressOf(FilterLibNet.o.__l2.dz* _Val)
+        {
+            return _Val;
+        }
+
+        internal static unsafe std.ye* InitPointerPair(std.ye* self, std._One_then_variadic_args_t tag, FilterLibNet.o.__l2.dz* _Val1, brarerix.filter.@base.buffer_handle** value)
+        {
+            *(int*)self = *(int*)value;
+            return self;
+        }
+
+        internal static unsafe FilterLibNet.m.__l2.dy* AddressOf(FilterLibNet.m.__l2.dy* _Val)
+        {
+            return _Val;
+        }
+
+        internal static unsafe std.yf* InitPointerPair(std.yf* self, std._One_then_variadic_args_t tag, FilterLibNet.m.__l2.dy* _Val1, brarerix.filter.@base.buffer_handle** value)
+        {
+            *(int*)self = *(int*)value;
+            return self;
+        }
+
+        internal static unsafe FilterLibNet.m.__l2.dx* AddressOf(FilterLibNet.m.__l2.dx* _Val)
+        {
+            return _Val;
+        }
+
+        internal static unsafe std.yg* InitPointerPair(std.yg* self, std._One_then_variadic_args_t tag, FilterLibNet.m.__l2.dx* _Val1, brarerix.filter.@base.buffer_handle** value)
+        {
+            *(int*)self = *(int*)value;
+            return self;
+        }
+
+        internal static unsafe void* DeletingDestructor(std.jc* self, uint flags)
+        {
+            // The first 4 bytes hold a pointer. Zero means nothing was allocated, so bzr is
+            // skipped.
+            int pointer = *(int*)self;
+            if (pointer != 0)
+            {
+                bzr((std.og*)self, pointer);
+            }
+
+            // Bit 0 of flags asks for the 4-byte object itself to be freed. Without it, only the
+            // contents are released, which is how an object that was not allocated on its own heap
+            // block gets torn down.
+            if ((flags & 1u) != 0u)
+            {
+                delete((void*)self, 4u);
+            }
+
+            return (void*)self;
+        }
+
+        internal static unsafe void* DeletingDestructor(std.je* self, uint flags)
+        {
+            int pointer = *(int*)self;
+            if (pointer != 0)
+            {
+                bzz((std.oi*)self, pointer);
+            }
+
+            if ((flags & 1u) != 0u)
+            {
+                delete((void*)self, 4u);
+            }
+
+            return (void*)self;
+        }
+
+        internal static unsafe void* DeletingDestructor(std.jg* self, uint flags)
+        {
+            int pointer = *(int*)self;
+            if (pointer != 0)
+            {
+                cah((std.ok*)self, pointer);
+            }
+
+            if ((flags & 1u) != 0u)
+            {
+                delete((void*)self, 4u);
+            }
+
+            return (void*)self;
+        }
+
+        internal static unsafe void* DeletingDestructor(std.ji* self, uint flags)
+        {
+            int pointer = *(int*)self;
+            if (pointer != 0)
+            {
+                cap((std.om*)self, pointer);
+            }
+
+            if ((flags & 1u) != 0u)
+            {
+                delete((void*)self, 4u);
+            }
+
+            return (void*)self;
+        }
+
+        internal static unsafe void* DeletingDestructor(std.kn* self, uint flags)
+        {
+            // The value at offset 4 is passed to blg only when non-zero. With bit 0 of flags set,
+            // the whole 8-byte object is freed.
+            uint counter = (uint)(*(int*)((byte*)self + 4));
+            if (counter != 0u)
+            {
+                blg(counter);
+            }
+
+            if ((flags & 1u) != 0u)
+            {
+                delete((void*)self, 8u);
+            }
+
+            return (void*)self;
+        }
+
+        internal static unsafe std.su* InitEmpty(std.su* self)
+        {
+            return self;
+        }
+
+        internal static unsafe std.sv* InitEmpty(std.sv* self)
+        {
+            return self;
+        }
+
+        internal static unsafe std.sw* InitEmpty(std.sw* self)
+        {
+            return self;
+        }
+
+        internal static unsafe std.sx* InitEmpty(std.sx* self)
+        {
+            return self;
+        }
+
+        internal static unsafe std.sy* InitEmpty(std.sy* self)
+        {
+            return self;
+        }
+
+        internal static unsafe std.sz* InitEmpty(std.sz* self)
+        {
+            return self;
+        }
+
+        internal static unsafe std.ta* InitEmpty(std.ta* self)
+        {
+            return self;
+        }
+
+        internal static unsafe std.tb* InitEmpty(std.tb* self)
+        {
+            return self;
+        }
+
+        internal static unsafe std.ji* ReleaseBackout(std.yj* self)
+        {
+            // Copies the end (offset 4) into the start (offset 0), so the guarded range becomes
+            // empty. A later DestroyBackout then destroys nothing. Call this once every element is
+            // built; skipping it would tear down elements that were meant to be kept. Returns the
+            // end, one past the last built element.
+            int last = *(int*)((byte*)self + 4);
+            *(int*)self = last;
+            return (std.ji*)last;
+        }
+
+        internal static unsafe void DestroyBackout(std.yj* self)
+        {
+            // Passes start, end and allocator to cpq. The range is non-empty only if
+            // ReleaseBackout was not called.
+            cpq(*(int*)self, *(int*)((byte*)self + 4), *(int*)((byte*)self + 8));
+        }
+
+        /// <summary>
+        /// The guard layout is offset 0 for the first constructed element, offset 4 for one past
+        /// the last, and offset 8 for the allocator. Both ends start at _Dest, so the guarded range
+        /// is empty until the caller advances the end.
+        /// </summary>
+        internal static unsafe std.yj* InitBackout(std.yj* self, std.ji* _Dest, std.ow* _Al_)
+        {
+            *(int*)self = (int)_Dest;
+            *(int*)((byte*)self + 4) = (int)_Dest;
+            *(int*)((byte*)self + 8) = (int)_Al_;
+            return self;
+        }
+
+        internal static unsafe std.jg* ReleaseBackout(std.yk* self)
+        {
+            int last = *(int*)((byte*)self + 4);
+            *(int*)self = last;
+            return (std.jg*)last;
+        }
+
+        internal static unsafe void DestroyBackout(std.yk* self)
+        {
+            cpp(*(int*)self, *(int*)((byte*)self + 4), *(int*)((byte*)self + 8));
+        }
+
+        internal static unsafe std.yk* InitBackout(std.yk* self, std.jg* _Dest, std.ou* _Al_)
+        {
+            *(int*)self = (int)_Dest;
+            *(int*)((byte*)self + 4) = (int)_Dest;
+            *(int*)((byte*)self + 8) = (int)_Al_;
+            return self;
+        }
+
+        internal static unsafe std.je* ReleaseBackout(std.yl* self)
+        {
+            int last = *(int*)((byte*)self + 4);
+            *(int*)self = last;
+            return (std.je*)last;
+        }
+
+        internal static unsafe void DestroyBackout(std.yl* self)
+        {
+            cpo(*(int*)self, *(int*)((byte*)self + 4), *(int*)((byte*)self + 8));
+        }
+
+        internal static unsafe std.yl* InitBackout(std.yl* self, std.je* _Dest, std.os* _Al_)
+        {
+            *(int*)self = (int)_Dest;
+            *(int*)((byte*)self + 4) = (int)_Dest;
+            *(int*)((byte*)self + 8) = (int)_Al_;
+            return self;
+        }
+
+        internal static unsafe std.jc* ReleaseBackout(std.ym* self)
+        {
+            int last = *(int*)((byte*)self + 4);
+            *(int*)self = last;
+            return (std.jc*)last;
+        }
+
+        internal static unsafe void DestroyBackout(std.ym* self)
+        {
+            cpn(*(int*)self, *(int*)((byte*)self + 4), *(int*)((byte*)self + 8));
+        }
+
+        internal static unsafe std.ym* InitBackout(std.ym* self, std.jc* _Dest, std.op* _Al_)
+        {
+            *(int*)self = (int)_Dest;
+            *(int*)((byte*)self + 4) = (int)_Dest;
+            *(int*)((byte*)self + 8) = (int)_Al_;
+            return self;
+        }
+
+        internal static unsafe std.gr* ReleaseBackout(std.yn* self)
+        {
+            int last = *(int*)((byte*)self + 4);
+            *(int*)self = last;
+            return (std.gr*)last;
+        }
+
+        internal static unsafe std.yn* InitBackout(std.yn* self, std.gr* _Dest, std.qs* _Al_)
+        {
+            *(int*)self = (int)_Dest;
+            *(int*)((byte*)self + 4) = (int)_Dest;
+            *(int*)((byte*)self + 8) = (int)_Al_;
+            return self;
+        }
+
+        internal static unsafe std.kn* ReleaseBackout(std.yo* self)
+        {
+            int last = *(int*)((byte*)self + 4);
+            *(int*)self = last;
+            return (std.kn*)last;
+        }
+
+        internal static unsafe void DestroyBackout(std.yo* self)
+        {
+            cpr(*(int*)self, *(int*)((byte*)self + 4), *(int*)((byte*)self + 8));
+        }
+
+        internal static unsafe std.yo* InitBackout(std.yo* self, std.kn* _Dest, std.qn* _Al_)
+        {
+            *(int*)self = (int)_Dest;
+            *(int*)((byte*)self + 4) = (int)_Dest;
+            *(int*)((byte*)self + 8) = (int)_Al_;
+            return self;
+        }
+
+        /// <summary>
+        /// Offset 0 holds the object pointer and offset 4 holds the reference-count block. Both are
+        /// overwritten without touching the counts of the old values.
+        /// </summary>
+        internal static unsafe void SetPointers(std.qu* self, brarerix.filter.@base.buffer_handle* _Other_ptr, std._Ref_count_base* _Other_rep)
+        {
+            *(int*)self = (int)_Other_ptr;
+            *(int*)((byte*)self + 4) = (int)_Other_rep;
+        }
+
+        internal static unsafe void EnableSharedFromThis(std.mi* _This, brarerix.filter.@base.buffer_handle* _Ptr)
+        {
+        }
+
+        internal static unsafe FilterLibNet.int_param_proxy** ForwardArg(FilterLibNet.int_param_proxy** _Arg)
+        {
+            return _Arg;
+        }
+
+        /// <summary>
+        /// Always true. These closures hold a fixed target, so there is no empty state to test for.
+        /// </summary>
+        [return: MarshalAs(UnmanagedType.U1)]
+        internal static unsafe bool IsCallable(FilterLibNet.l.__l2.ec* target, std.fe typeTag)
+        {
+            return true;
+        }
+
+        internal static unsafe void InvokeLambda(FilterLibNet.l.__l2.ec* self, int* value)
+        {
+            // The captured pointer sits at offset 4 of the closure. InvokeLambda, InvokeTarget and
+            // DoCall must all read the same offset.
+            bup(*(int*)((byte*)self + 4), *value);
+        }
+
+        [return: MarshalAs(UnmanagedType.U1)]
+        internal static unsafe bool IsCallable(FilterLibNet.l.__l2.eb* target, std.fe typeTag)
+        {
+            return true;
+        }
+
+        internal static unsafe int InvokeLambda(FilterLibNet.l.__l2.eb* self)
+        {
+            return buq(*(int*)((byte*)self + 4));
+        }
+
+        internal static unsafe FilterLibNet.float_param_proxy** ForwardArg(FilterLibNet.float_param_proxy** _Arg)
+        {
+            return _Arg;
+        }
+
+        [return: MarshalAs(UnmanagedType.U1)]
+        internal static unsafe bool IsCallable(FilterLibNet.f.__l2.ee* target, std.fe typeTag)
+        {
+            return true;
+        }
+
+        internal static unsafe void InvokeLambda(FilterLibNet.f.__l2.ee* self, float* value)
+        {
+            float newValue = *value;
+            bun(*(int*)((byte*)self + 4), newValue);
+        }
+
+        [return: MarshalAs(UnmanagedType.U1)]
+        internal static unsafe bool IsCallable(FilterLibNet.f.__l2.ed* target, std.fe typeTag)
+        {
+            return true;
+        }
+
+        internal static unsafe float InvokeLambda(FilterLibNet.f.__l2.ed* self)
+        {
+            return buo(*(int*)((byte*)self + 4));
+        }
+
+        internal static unsafe FilterLibNet.bool_param_proxy** ForwardArg(FilterLibNet.bool_param_proxy** _Arg)
+        {
+            return _Arg;
+        }
+
+        [return: MarshalAs(UnmanagedType.U1)]
+        internal static unsafe bool IsCallable(FilterLibNet.g.__l2.eg* target, std.fe typeTag)
+        {
+            return true;
+        }
+
+        internal static unsafe void InvokeLambda(FilterLibNet.g.__l2.eg* self, bool* value)
+        {
+            // The bool is read as a raw byte, so any non-zero byte counts as true.
+            bul(*(int*)((byte*)self + 4), *(byte*)value != 0);
+        }
+
+        [return: MarshalAs(UnmanagedType.U1)]
+        internal static unsafe bool IsCallable(FilterLibNet.g.__l2.ef* target, std.fe typeTag)
+        {
+            return true;
+        }
+
+        [return: MarshalAs(UnmanagedType.U1)]
+        internal static unsafe bool InvokeLambda(FilterLibNet.g.__l2.ef* self)
+        {
+            return bum(*(int*)((byte*)self + 4));
+        }
+
+        internal static unsafe FilterLibNet.list_param_proxy** ForwardArg(FilterLibNet.list_param_proxy** _Arg)
+        {
+            return _Arg;
+        }
+
+        [return: MarshalAs(UnmanagedType.U1)]
+        internal static unsafe bool IsCallable(FilterLibNet.j.__l2.ei* target, std.fe typeTag)
+        {
+            return true;
+        }
+
+        internal static unsafe void InvokeLambda(FilterLibNet.j.__l2.ei* self, std.gr* value)
+        {
+            // Unlike the other closures, the whole closure is passed to dmr, not the pointer at
+            // offset 4.
+            dmr(self, value);
+        }
+
+        [return: MarshalAs(UnmanagedType.U1)]
+        internal static unsafe bool IsCallable(FilterLibNet.j.__l2.eh* target, std.fe typeTag)
+        {
+            return true;
+        }
+
+        internal static unsafe void SetSharedFromThis(std.ja* owner, FilterLibNet.NativeFilterKernelCPU* kernel, std.fe typeTag)
+        {
+        }
+
+        internal static unsafe void SetSharedFromThis(std.iz* owner, FilterLibNet.NativeFilterKernelD3D11* kernel, std.fe typeTag)
+        {
+        }
+
+        /// <summary>
+        /// Copies raw bytes with the same rules as UninitializedMove: _Last must not precede
+        /// _First, overlap is allowed, and the return value is _Dest plus the byte count.
+        /// </summary>
+        internal static unsafe brarerix.filter.@base.image_type* CopyTrivial(brarerix.filter.@base.image_type* _First, brarerix.filter.@base.image_type* _Last, brarerix.filter.@base.image_type* _Dest)
+        {
+            uint byteCount = (uint)(int)((byte*)_Last - (byte*)_First);
+            memmove((void*)_Dest, (void*)_First, byteCount);
+            return (brarerix.filter.@base.image_type*)((byte*)_Dest + byteCount);
+        }
+
+        internal static unsafe void EmplaceBack(std.yn* self, std.gr* value)
+        {
+            // Builds the new element at the current end pointer (offset 4), then advances the end
+            // by 24, the element stride. The end moves only after dsm returns, so if dsm throws,
+            // the end never covers an element that was not built.
+            dsm(*(int*)((byte*)self + 4), value);
+            *(int*)((byte*)self + 4) = *(int*)((byte*)self + 4) + 24;
+        }
+
+        internal static unsafe float* CopyTrivial(float* _First, float* _Last, float* _Dest)
+        {
+            uint byteCount = (uint)(int)((byte*)_Last - (byte*)_First);
+            memmove((void*)_Dest, (void*)_First, byteCount);
+            return (float*)((byte*)_Dest + byteCount);
+        }
+
+        internal static unsafe void DestroyElement(std.xd* allocator, brarerix.filter.filter_factory* _Ptr)
+        {
+            cve((std.wy*)((byte*)_Ptr + 16));
+        }
+
+        internal static unsafe FilterLibNet.o.__l2.ea* ForwardArg(FilterLibNet.o.__l2.ea* _Arg)
+        {
+            return _Arg;
+        }
+
+        internal static unsafe brarerix.filter.@base.buffer_handle** ForwardArg(brarerix.filter.@base.buffer_handle** _Arg)
+        {
+            return _Arg;
+        }
+
+        internal static unsafe FilterLibNet.o.__l2.dz* ForwardArg(FilterLibNet.o.__l2.dz* _Arg)
+        {
+            return _Arg;
+        }
+
+        internal static unsafe FilterLibNet.m.__l2.dy* ForwardArg(FilterLibNet.m.__l2.dy* _Arg)
+        {
+            return _Arg;
+        }
+
+        internal static unsafe FilterLibNet.m.__l2.dx* ForwardArg(FilterLibNet.m.__l2.dx* _Arg)
+        {
+            return _Arg;
+        }
+
+        internal static unsafe FilterLibNet.j.__l2.eh* ForwardArg(FilterLibNet.j.__l2.eh* _Arg)
+        {
+            return _Arg;
+        }
+
+        internal static unsafe FilterLibNet.j.__l2.ei* ForwardArg(FilterLibNet.j.__l2.ei* _Arg)
+        {
+            return _Arg;
+        }
+
+        internal static unsafe FilterLibNet.g.__l2.ef* ForwardArg(FilterLibNet.g.__l2.ef* _Arg)
+        {
+            return _Arg;
+        }
+
+        internal static unsafe FilterLibNet.g.__l2.eg* ForwardArg(FilterLibNet.g.__l2.eg* _Arg)
+        {
+            return _Arg;
+        }
+
+        internal static unsafe FilterLibNet.f.__l2.ed* ForwardArg(FilterLibNet.f.__l2.ed* _Arg)
+        {
+            return _Arg;
+        }
+
+        internal static unsafe FilterLibNet.f.__l2.ee* ForwardArg(FilterLibNet.f.__l2.ee* _Arg)
+        {
+            return _Arg;
+        }
+
+        internal static unsafe FilterLibNet.l.__l2.eb* ForwardArg(FilterLibNet.l.__l2.eb* _Arg)
+        {
+            return _Arg;
+        }
+
+        internal static unsafe FilterLibNet.l.__l2.ec* ForwardArg(FilterLibNet.l.__l2.ec* _Arg)
+        {
+            return _Arg;
+        }
+
+        [SecurityCritical]
+        internal static unsafe void* DeletingDestructor(brarerix.filter.filter_factory* self, uint flags)
+        {
+            // Same teardown as one step of DestroyRange. The 56 passed to delete must match the
+            // stride used there.
+            cve((std.wy*)((byte*)self + 16));
+            if ((flags & 1u) != 0u)
+            {
+                delete((void*)self, 56u);
+            }
+
+            return (void*)self;
+        }
+
+        internal static unsafe FilterLibNet.l.__l2.ec* MoveArg(FilterLibNet.l.__l2.ec* _Arg)
+        {
+            return _Arg;
+        }
+
+        internal static unsafe void InvokeTarget(FilterLibNet.l.__l2.ec* _Obj, int* value)
+        {
+            bup(*(int*)((byte*)_Obj + 4), *value);
+        }
+
+        internal static unsafe FilterLibNet.l.__l2.eb* MoveArg(FilterLibNet.l.__l2.eb* _Arg)
+        {
+            return _Arg;
+        }
+
+        internal static unsafe int InvokeTarget(FilterLibNet.l.__l2.eb* _Obj)
+        {
+            return buq(*(int*)((byte*)_Obj + 4));
+        }
+
+        internal static unsafe FilterLibNet.f.__l2.ee* MoveArg(FilterLibNet.f.__l2.ee* _Arg)
+        {
+            return _Arg;
+        }
+
+        internal static unsafe void InvokeTarget(FilterLibNet.f.__l2.ee* _Obj, float* value)
+        {
+            float newValue = *value;
+            bun(*(int*)((byte*)_Obj + 4), newValue);
+        }
+
+        internal static unsafe FilterLibNet.f.__l2.ed* MoveArg(FilterLibNet.f.__l2.ed* _Arg)
+        {
+            return _Arg;
+        }
+
+        internal static unsafe float InvokeTarget(FilterLibNet.f.__l2.ed* _Obj)
+        {
+            return buo(*(int*)((byte*)_Obj + 4));
+        }
+
+        internal static unsafe FilterLibNet.g.__l2.eg* MoveArg(FilterLibNet.g.__l2.eg* _Arg)
+        {
+            return _Arg;
+        }
+
+        internal static unsafe void InvokeTarget(FilterLibNet.g.__l2.eg* _Obj, bool* value)
+        {
+            bul(*(int*)((byte*)_Obj + 4), *(byte*)value != 0);
+        }
+
+        internal static unsafe FilterLibNet.g.__l2.ef* MoveArg(FilterLibNet.g.__l2.ef* _Arg)
+        {
+            return _Arg;
+        }
+
+        [return: MarshalAs(UnmanagedType.U1)]
+        internal static unsafe bool InvokeTarget(FilterLibNet.g.__l2.ef* _Obj)
+        {
+            return bum(*(int*)((byte*)_Obj + 4));
+        }
+
+        internal static unsafe FilterLibNet.j.__l2.ei* MoveArg(FilterLibNet.j.__l2.ei* _Arg)
+        {
+            return _Arg;
+        }
+
+        internal static unsafe void InvokeTarget(FilterLibNet.j.__l2.ei* _Obj, std.gr* value)
+        {
+            dmr(_Obj, value);
+        }
+
+        internal static unsafe FilterLibNet.j.__l2.eh* MoveArg(FilterLibNet.j.__l2.eh* _Arg)
+        {
+            return _Arg;
+        }
+
+        internal static unsafe void SetSharedFromThis(std.mi* owner, brarerix.filter.@base.buffer_handle* handle, std.fe typeTag)
+        {
+        }
+
+        internal static unsafe std.kn* ForwardArg(std.kn* _Arg)
+        {
+            return _Arg;
+        }
+
+        internal static unsafe std.gr* ForwardArg(std.gr* _Arg)
+        {
+            return _Arg;
+        }
+
+        internal static unsafe void DoCall(FilterLibNet.l.__l2.ec* _Obj, int* value)
+        {
+            bup(*(int*)((byte*)_Obj + 4), *value);
+        }
+
+        internal static unsafe int DoCall(FilterLibNet.l.__l2.eb* _Obj)
+        {
+            return buq(*(int*)((byte*)_Obj + 4));
+        }
+
+        internal static unsafe void DoCall(FilterLibNet.f.__l2.ee* _Obj, float* value)
+        {
+            float newValue = *value;
+            bun(*(int*)((byte*)_Obj + 4), newValue);
+        }
+
+        internal static unsafe float DoCall(FilterLibNet.f.__l2.ed* _Obj)
+        {
+            return buo(*(int*)((byte*)_Obj + 4));
+        }
+
+        internal static unsafe void DoCall(FilterLibNet.g.__l2.eg* _Obj, bool* value)
+        {
+            bul(*(int*)((byte*)_Obj + 4), *(byte*)value != 0);
+        }
+
+        [return: MarshalAs(UnmanagedType.U1)]
+        internal static unsafe bool DoCall(FilterLibNet.g.__l2.ef* _Obj)
+        {
+            return bum(*(int*)((byte*)_Obj + 4));
+        }
+
+        internal static void ThrowNestedModuleLoadException(Exception innerException, Exception nestedException)
+        {
+            // Always throws and never returns.
+            throw new ModuleLoadExceptionHandlerException("A nested exception occurred after the primary exception that caused the C++ module to fail to load.\n", innerException, nestedException);
+        }
+
+        internal static void ThrowModuleLoadException(string errorMessage)
+        {
+            throw new ModuleLoadException(errorMessage);
+        }
+
+        internal static void ThrowModuleLoadException(string errorMessage, Exception innerException)
+        {
+            throw new ModuleLoadException(errorMessage, innerException);
+        }
+
+        internal static void RegisterModuleUninitializer(EventHandler handler)
+        {
+            ModuleUninitializer._ModuleUninitializer.AddHandler(handler);
+        }
+
+        [SecuritySafeCritical]
+        internal static unsafe Guid ToGuid(_GUID* guid)
+        {
+            byte* bytes = (byte*)guid;
+            // Reads the standard GUID layout: a 4-byte field at 0, two 2-byte fields at 4 and 6,
+            // then 8 single bytes from 8 to 15. The multi-byte fields are read in host byte order.
+            return new Guid(*(uint*)bytes, *(ushort*)(bytes + 4), *(ushort*)(bytes + 6),
+                            bytes[8], bytes[9], bytes[10], bytes[11],
+                            bytes[12], bytes[13], bytes[14], bytes[15]);
+        }
+
+        [return: MarshalAs(UnmanagedType.U1)]
+        internal static bool __scrt_is_safe_for_managed_code()
+        {
+            // DllMain reason codes 0 and 1 are process detach and process attach. Only thread
+            // attach and detach, and higher values, return true.
+            return __scrt_native_dllmain_reason > 1u;
+        }
+
+        [SecuritySafeCritical]
+        internal static unsafe int KeepAliveCallback(void* cookie)
+        {
+            // The result is always 0.
+            GC.KeepAlive(int.MaxValue);
+            return 0;
+        }
+
+        [SecuritySafeCritical]
+        [return: MarshalAs(UnmanagedType.U1)]
+        internal static bool NeedsInitialization()
+        {
+            // True in two cases. The first is when dnc() holds and bjj is not set. The second is
+            // when dnd() holds, bjq is not set, and native startup is still uninitialized.
+            return (dnc() && !bjj)
+                   || (dnd() && !bjq && __scrt_current_native_startup_state == __scrt_native_startup_state.uninitialized);
+        }
+
+        [return: MarshalAs(UnmanagedType.U1)]
+        internal static bool GetStartedFlag()
+        {
+            return bjh;
+        }
+
+        internal static void ResetCounterL()
+        {
+            bjl = 0;
+        }
+
+        /// <summary>
+        /// Setting bjf back to 0 lets the OnDomainUnload body run again.
+        /// </summary>
+        internal static void ResetCounterF()
+        {
+            bjf = 0;
+        }
+
+        internal static void ResetFlagO()
+        {
+            bjo = false;
+        }
+
+        internal static void ResetProgressP()
+        {
+            bjp = Progress.NotStarted;
+        }
+
+        internal static void ResetProgressM()
+        {
+            bjm = Progress.NotStarted;
+        }
+
+        internal static void ResetProgressD()
+        {
+            bjd = Progress.NotStarted;
+        }
+
+        internal static void ResetProgressG()
+        {
+            bjg = Progress.NotStarted;
+        }
+
+        [SecuritySafeCritical]
+        internal static unsafe void InitializeDefaultDomain(LanguageSupport* self)
+        {
+            // The message given to doe names the step that follows it. Keep each message paired
+            // with its step if the order changes.
+            doe((ajw*)self, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
+            dng();
+        }
+
+        [DebuggerStepThrough]
+        [SecurityCritical]
+        internal static unsafe void RegisterUnloadEvents(LanguageSupport* self)
+        {
+            doe((ajw*)self, "The C++ module failed to load during registration for the unload events.\n");
+            // OnDomainUnload is registered here, so domain unload runs the exit callback and the
+            // bjk decrement.
+            RegisterModuleUninitializer(new EventHandler(OnDomainUnload));
+        }
+
+        [SecurityCritical]
+        internal static void RunAppExitCallback()
+        {
+            _app_exit_callback();
+        }
+
+        [SecurityCritical]
+        internal static unsafe int NativeExitCallback(void* cookie)
+        {
+            // Order matters here. The exit callback runs first and bjj is cleared. _cexit runs
+            // only if bjn is set. Clearing bjn afterwards stops a repeat call from running _cexit
+            // twice. Setting the startup state back to uninitialized, together with clearing bjq,
+            // lets NeedsInitialization report true again whenever dnd() holds. The result is
+            // always 0.
+            _exit_callback();
+            bjj = false;
+            if (bjn)
+            {
+                _cexit();
+                __scrt_current_native_startup_state = __scrt_native_startup_state.uninitialized;
+                bjn = false;
+            }
+
+            bjq = false;
+            return 0;
+        }
+
+        [PrePrepareMethod]
+        [SecurityCritical]
+        [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
+        internal static void OnDomainUnload(object sender, EventArgs args)
+        {
+            // The body runs only when bjl is non-zero. Interlocked.Exchange lets exactly one
+            // caller through until ResetCounterF sets bjf back to 0. The caller whose decrement
+            // takes bjk to zero also calls dnx, and only after the app exit callback has run.
+            if (bjl != 0 && Interlocked.Exchange(ref bjf, 1) == 0)
+            {
+                bool lastDomain = Interlocked.Decrement(ref bjk) == 0;
+                RunAppExitCallback();
+                if (lastDomain)
+                {
+                    dnx();
+                }
+            }
+        }
+
+        [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
+        [SecurityCritical]
+        [DebuggerStepThrough]
+        internal static unsafe void CleanupAfterFailure(LanguageSupport* self, Exception innerException)
+        {
+            try
+            {
+                // Uses the same decrement, exit callback and dnx sequence as OnDomainUnload, but
+                // without the bjf gate. If the cleanup itself throws, a nested load exception is
+                // raised that carries both the original and the new exception. If cleanup
+                // succeeds, the method returns normally and innerException is not rethrown here.
+                bool lastDomain = Interlocked.Decrement(ref bjk) == 0;
+                RunAppExitCallback();
+                if (lastDomain)
+                {
+                    dnx();
+                }
+            }
+            catch (Exception nestedException)
+            {
+                ThrowNestedModuleLoadException(innerException, nestedException);
+            }
+            catch
+            {
+                // Reached for a thrown object that is not an Exception, so null is passed as the
+                // nested exception.
+                ThrowNestedModuleLoadException(innerException, null);
+            }
+        }
+
+        [SecurityCritical]
+        internal static unsafe LanguageSupport* Construct(LanguageSupport* self)
+        {
+            dog((ajw*)self);
+            return self;
+        }
+
+        [SecurityCritical]
+        internal static unsafe void Destruct(LanguageSupport* self)
+        {
+            dof((ajw*)self);
+        }
+    }
+}
