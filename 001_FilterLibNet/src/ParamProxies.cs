@@ -1,0 +1,93 @@
+using System.Runtime.InteropServices;
+
+namespace FilterLibNet
+{
+    /// <summary>
+    /// Native objects that each hold one filter parameter's value. The closures below keep the
+    /// address of one of them, as a 32-bit int, at offset 4.
+    /// </summary>
+    internal struct int_param_proxy
+    {
+        internal int value;
+    }
+
+    internal struct float_param_proxy
+    {
+        internal float value;
+    }
+
+    internal struct bool_param_proxy
+    {
+        internal bool value;
+    }
+
+    /// <summary>
+    /// The selected entry of a list parameter, a string.
+    /// </summary>
+    internal struct list_param_proxy
+    {
+        internal std.gr value;
+    }
+
+    internal struct NativeFilterKernelCPU
+    {
+    }
+
+    internal struct NativeFilterKernelD3D11
+    {
+    }
+}
+
+namespace FilterLibNet.f.__l2
+{
+    [StructLayout(LayoutKind.Explicit, Size = 8)]
+    internal struct ed { [FieldOffset(4)] internal int proxy; }
+
+    [StructLayout(LayoutKind.Explicit, Size = 8)]
+    internal struct ee { [FieldOffset(4)] internal int proxy; }
+}
+
+namespace FilterLibNet.g.__l2
+{
+    [StructLayout(LayoutKind.Explicit, Size = 8)]
+    internal struct ef { [FieldOffset(4)] internal int proxy; }
+
+    [StructLayout(LayoutKind.Explicit, Size = 8)]
+    internal struct eg { [FieldOffset(4)] internal int proxy; }
+}
+
+namespace FilterLibNet.j.__l2
+{
+    [StructLayout(LayoutKind.Explicit, Size = 8)]
+    internal struct eh { [FieldOffset(4)] internal int proxy; }
+
+    [StructLayout(LayoutKind.Explicit, Size = 8)]
+    internal struct ei { [FieldOffset(4)] internal int proxy; }
+}
+
+namespace FilterLibNet.l.__l2
+{
+    [StructLayout(LayoutKind.Explicit, Size = 8)]
+    internal struct eb { [FieldOffset(4)] internal int proxy; }
+
+    [StructLayout(LayoutKind.Explicit, Size = 8)]
+    internal struct ec { [FieldOffset(4)] internal int proxy; }
+}
+
+namespace FilterLibNet.m.__l2
+{
+    [StructLayout(LayoutKind.Explicit, Size = 8)]
+    internal struct dx { [FieldOffset(4)] internal int proxy; }
+
+    [StructLayout(LayoutKind.Explicit, Size = 8)]
+    internal struct dy { [FieldOffset(4)] internal int proxy; }
+}
+
+namespace FilterLibNet.o.__l2
+{
+    [StructLayout(LayoutKind.Explicit, Size = 8)]
+    internal struct dz { [FieldOffset(4)] internal int proxy; }
+
+    [StructLayout(LayoutKind.Explicit, Size = 8)]
+    internal struct ea { [FieldOffset(4)] internal int proxy; }
+}

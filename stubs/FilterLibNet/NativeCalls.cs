@@ -1,0 +1,101 @@
+// Stand-in for the native calls of the mixed C++/.NET filter assembly: the C runtime's memmove and
+// operator delete, the deleters of the parameter proxies, the release of a reference-count block,
+// the member tear-down of a filter_factory, the range destroyers of the backout guards and the
+// string copy. Pointers are passed as 32-bit ints, as the module keeps them.
+using System;
+using System.Runtime.InteropServices;
+using System.Threading;
+
+namespace FilterLibNet
+{
+    internal partial class Module1
+    {
+        [DllImport("msvcrt.dll", EntryPoint = "memmove", CallingConvention = CallingConvention.Cdecl, SetLastError = false)]
+        private static unsafe extern void* memmove_native(void* dest, void* src, UIntPtr count);
+
+        internal static unsafe void* memmove(void* dest, void* src, uint count)
+        {
+            return memmove_native(dest, src, (UIntPtr)count);
+        }
+
+        internal static unsafe void delete(void* p, uint size)
+        {
+            Marshal.FreeHGlobal((IntPtr)p);
+        }
+
+        internal static unsafe void bzr(std.og* allocator, int proxy)
+        {
+            delete((void*)proxy, (uint)sizeof(list_param_proxy));
+        }
+
+        internal static unsafe void bzz(std.oi* allocator, int proxy)
+        {
+            delete((void*)proxy, (uint)sizeof(bool_param_proxy));
+        }
+
+        internal static unsafe void cah(std.ok* allocator, int proxy)
+        {
+            delete((void*)proxy, (uint)sizeof(float_param_proxy));
+        }
+
+        internal static unsafe void cap(std.om* allocator, int proxy)
+        {
+            delete((void*)proxy, (uint)sizeof(int_param_proxy));
+        }
+
+        /// <summary>
+        /// A count block holds its vtable at 0, the use count at 4 and the weak count at 8. The
+        /// block is freed when both reach zero.
+        /// </summary>
+        internal static unsafe void blg(uint counter)
+        {
+            int* counts = (int*)counter;
+            if (Interlocked.Decrement(ref counts[1]) == 0 && Interlocked.Decrement(ref counts[2]) == 0)
+            {
+                delete(counts, 12u);
+            }
+        }
+
+        /// <summary>
+        /// The member is a shared pointer: the object at 0 and its count block at 4.
+        /// </summary>
+        internal static unsafe void cve(std.wy* member)
+        {
+            uint counter = (uint)(*(int*)((byte*)member + 4));
+            if (counter != 0u)
+            {
+                blg(counter);
+            }
+        }
+
+        internal static unsafe void cpq(int first, int last, int allocator)
+        {
+            for (; first != last; first += 4) DeletingDestructor((std.ji*)first, 0u);
+        }
+
+        internal static unsafe void cpp(int first, int last, int allocator)
+        {
+            for (; first != last; first += 4) DeletingDestructor((std.jg*)first, 0u);
+        }
+
+        internal static unsafe void cpo(int first, int last, int allocator)
+        {
+            for (; first != last; first += 4) DeletingDestructor((std.je*)first, 0u);
+        }
+
+        internal static unsafe void cpn(int first, int last, int allocator)
+        {
+            for (; first != last; first += 4) DeletingDestructor((std.jc*)first, 0u);
+        }
+
+        internal static unsafe void cpr(int first, int last, int allocator)
+        {
+            for (; first != last; first += 8) DeletingDestructor((std.kn*)first, 0u);
+        }
+
+        internal static unsafe void dsm(int dest, std.gr* value)
+        {
+            *(std.gr*)dest = *value;
+        }
+    }
+}
