@@ -20,14 +20,14 @@ namespace Util
 
         public static float GetImageDpi(Image img)
         {
-            return 0; 
+            return img.HorizontalResolution;
         }        
 
         #region Image copying
 
         public static Bitmap CopyBitmap(Bitmap bmp) 
         {
-            return null;            
+            return bmp.Clone(new Rectangle(0, 0, bmp.Width, bmp.Height), bmp.PixelFormat);
         }
         #endregion
 
@@ -77,18 +77,17 @@ namespace Util
 
             using (System.Drawing.Graphics gfx = System.Drawing.Graphics.FromImage(res))
             {
-                // Inverts the y axis and moves the origin to the centre of the target, so the
-                // drawing points below are centred on it.
+                // Inverts the y axis and moves the origin to the centre of the target. It is
+                // applied to the drawing points below, after drawrot, to centre them on it.
                 Matrix flipMatrix = new Matrix(1.0f, 0.0f, 0.0f, -1.0f, 0.0f, 0.0f);
                 flipMatrix.Translate(res.Width / 2, res.Height/ 2, MatrixOrder.Append);
-                gfx.Transform = flipMatrix;
                 
                 float v = vFlip ? 1 : -1;
                 float h = hFlip ? 1 : -1;
 
                 // At 0 and 180 degrees each flip flag drives the other axis with the opposite
-                // sign. This is needed because the y axis is already inverted by the surface
-                // transform.
+                // sign. This is needed because flipMatrix inverts the y axis of the drawing
+                // points.
                 if (rotation == 180.0f || rotation == 0.0f)
                 {
                     v = hFlip ? -1 : 1;
@@ -108,6 +107,7 @@ namespace Util
                 // order. Listing them bottom-up cancels the inverted y axis.
                 pth.AddPolygon(new Point[] { new Point(0,img.Height),new Point(img.Width, img.Height), new Point(0, 0) });
                 pth.Transform(drawrot);
+                pth.Transform(flipMatrix);
 
                 PointF[] pnt = pth.PathPoints;
                 gfx.DrawImage(img, pnt);
@@ -156,7 +156,12 @@ namespace Util
         #region Image Scaling
         public static Bitmap ScaleImage(Image img, float sx, float sy)
         {
-            return null;
+            Bitmap res = new Bitmap((int)(img.Width * sx), (int)(img.Height * sy));
+            using (Graphics gfx = Graphics.FromImage(res))
+            {
+                gfx.DrawImage(img, 0, 0, res.Width, res.Height);
+            }
+            return res;
         }
         #endregion
     }
