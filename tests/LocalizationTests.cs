@@ -1,4 +1,6 @@
+using System.Globalization;
 using System.Resources;
+using System.Threading;
 using System.Windows.Forms;
 using DevComponents.DotNetBar;
 using Util;
@@ -24,14 +26,37 @@ namespace Tests
             public string[] Texts => new[] { Text, label.Text, fileMenu.Text, nameColumn.HeaderText, saveButton.Text };
         }
 
+        public LocalizationTests()
+        {
+            LocalizationManager.Resource = new ResourceManager("Tests.Texts", typeof(LocalizationTests).Assembly);
+        }
+
         [Fact]
         public void UpdateControlPutsResourceTextsOntoFormAndFields()
         {
-            LocalizationManager.Resource = new ResourceManager("Tests.Texts", typeof(LocalizationTests).Assembly);
             using (var form = new MainForm())
             {
                 LocalizationManager.UpdateControl(form);
                 Assert.Equal(new[] { "Main window", "Hello", "File", "Name", "Save" }, form.Texts);
+            }
+        }
+
+        [Fact]
+        public void SelectLanguageSwitchesToACultureThatTheResourcesHold()
+        {
+            CultureInfo before = Thread.CurrentThread.CurrentUICulture;
+            try
+            {
+                Assert.True(LocalizationManager.SelectLanguage("de-DE"));
+                Assert.Equal("de-DE", LocalizationManager.SelectedLanguage);
+                Assert.Equal("de-DE", Thread.CurrentThread.CurrentUICulture.Name);
+                Assert.Equal("Hauptfenster", LocalizationManager.GetString("MainForm_MainForm"));
+                Assert.True(LocalizationManager.IsLanguageSupported("de-DE"));
+                Assert.False(LocalizationManager.IsLanguageSupported("fr-FR"));
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentUICulture = before;
             }
         }
     }

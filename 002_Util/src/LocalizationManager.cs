@@ -1,5 +1,6 @@
 using System;
 using System.Text;
+using System.Linq;
 using System.Globalization;
 using System.Reflection;
 using System.Windows.Forms;
@@ -64,8 +65,7 @@ namespace Util
 
         public static bool SelectLanguage(string languageString)
         {
-            // An unknown name throws here, so the else branch below cannot run.
-            CultureInfo ci =  new CultureInfo(languageString);
+            CultureInfo ci = CultureInfo.GetCultures(CultureTypes.AllCultures).FirstOrDefault(c => string.Equals(c.Name, languageString, StringComparison.OrdinalIgnoreCase));
 
             if (ci != null)
             {

@@ -58,9 +58,9 @@ namespace Util
 
         public object GetValue(string Parent, string Child, object Default)
         {
-            // Looks only at the root's direct children matching Parent, then compares their names
-            // to Child.
-            XmlNodeList nodes = _Doc.DocumentElement.SelectNodes(Parent);
+            // Looks only at the children named Child of the root's direct children matching
+            // Parent.
+            XmlNodeList nodes = _Doc.DocumentElement.SelectNodes(Parent + "/" + Child);
             foreach (XmlNode node in nodes)
             {
                 if (node.Name == Child)
