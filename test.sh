@@ -2,6 +2,7 @@
 # Builds every project and runs all tests under Mono, inside a virtual display for WinForms.
 set -eo pipefail
 cd "$(dirname "$0")"
+dotnet build example/Example.csproj -nologo -v q
 dotnet build tests/Tests.csproj -nologo -v q
 packages=$(dotnet nuget locals global-packages --list | sed 's/^global-packages: //')
 xvfb-run -a mono "$packages/xunit.runner.console/2.9.3/tools/net472/xunit.console.exe" \
