@@ -57,15 +57,11 @@ namespace FilterLibNet
         }
 
         /// <summary>
-        /// The member is a shared pointer: the object at 0 and its count block at 4.
+        /// The member is a shared pointer, torn down in place as Module1 tears one down.
         /// </summary>
         internal static unsafe void cve(std.wy* member)
         {
-            uint counter = (uint)(*(int*)((byte*)member + 4));
-            if (counter != 0u)
-            {
-                blg(counter);
-            }
+            DeletingDestructor((std.kn*)member, 0u);
         }
 
         internal static unsafe void cpq(int first, int last, int allocator)
