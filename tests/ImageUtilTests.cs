@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Drawing.Imaging;
 using Util;
 using Xunit;
 
@@ -10,9 +11,9 @@ namespace Tests
         /// <summary>
         /// 4x2 pixels whose red value is their number, 1 to 8 in rows.
         /// </summary>
-        private static Bitmap Numbered()
+        private static Bitmap Numbered(PixelFormat format = PixelFormat.Format32bppArgb)
         {
-            var bmp = new Bitmap(4, 2);
+            var bmp = new Bitmap(4, 2, format);
             for (int y = 0; y < 2; y++)
                 for (int x = 0; x < 4; x++)
                     bmp.SetPixel(x, y, Color.FromArgb(255, y * 4 + x + 1, 0, 0));
@@ -51,6 +52,12 @@ namespace Tests
             {
                 Assert.Equal("23/67/", Pixels(ImageUtil.CropImage(src, new Rectangle(1, 0, 2, 2))));
                 Assert.Throws<Exception>(() => ImageUtil.CropImage(src, new Rectangle(1, 0, 0, 2)));
+                Assert.Throws<Exception>(() => ImageUtil.CropImage(src, new Rectangle(3, 0, 2, 2)));
+                Assert.Throws<Exception>(() => ImageUtil.CropImage(src, new Rectangle(0, 1, 2, 2)));
+            }
+            using (Bitmap photo = Numbered(PixelFormat.Format24bppRgb))
+            {
+                Assert.Equal("23/67/", Pixels(ImageUtil.CropImage(photo, new Rectangle(1, 0, 2, 2))));
             }
         }
 

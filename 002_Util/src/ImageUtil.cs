@@ -120,13 +120,16 @@ namespace Util
 
         public static Bitmap CropImage(Bitmap img, Rectangle PixelRegion)
         {
-            // Zero or negative sizes are rejected before anything is allocated or locked.
+            // Zero or negative sizes, and regions that reach outside the source, are rejected
+            // before anything is allocated or locked.
             if (PixelRegion.Width <= 0 || PixelRegion.Height <= 0) throw new Exception("ImageUtil.CropImage - The width and the height of the selected region must be greater than 0.");
+            if (!new Rectangle(0, 0, img.Width, img.Height).Contains(PixelRegion)) throw new Exception("ImageUtil.CropImage - The selected region must lie inside the image.");
             // The new bitmap uses the default 32bpp ARGB format, which gives the four bytes per
-            // pixel that the row copy relies on.
+            // pixel that the row copy relies on. The source is locked in that format too, so
+            // GDI+ converts other formats, e.g. 24 bits per pixel, as it reads them.
             Bitmap res = new Bitmap(PixelRegion.Width, PixelRegion.Height);
 
-            BitmapData srcData = img.LockBits(new Rectangle(0, 0, img.Width, img.Height), ImageLockMode.ReadOnly, img.PixelFormat);
+            BitmapData srcData = img.LockBits(new Rectangle(0, 0, img.Width, img.Height), ImageLockMode.ReadOnly, res.PixelFormat);
             BitmapData dstData = res.LockBits(new Rectangle(0, 0, res.Width, res.Height), ImageLockMode.WriteOnly, res.PixelFormat);
 
             unsafe
@@ -135,10 +138,8 @@ namespace Util
                 byte* dst = (byte*)dstData.Scan0.ToPointer();
                 for (int row = 0; row < PixelRegion.Height; ++row)
                 {
-                    // Copies one row per iteration, four bytes per pixel, so the source format
-                    // must be 32 bits per pixel. The region must also lie inside the source:
-                    // X+Width and Y+Height may not exceed its size, or the copy reads outside the
-                    // locked buffer.
+                    // Copies one row per iteration, four bytes per pixel; the check above keeps
+                    // the region inside the locked buffer.
                     memcpy(dst + row * dstData.Stride, src + (row + PixelRegion.Y) * srcData.Stride + PixelRegion.X * 4, PixelRegion.Width * 4);//4 bytes further
                 }
             }
