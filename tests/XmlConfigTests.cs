@@ -54,6 +54,10 @@ namespace Tests
             Assert.Equal(Path.Combine(folder, "scan (1).xml"), next);
             File.WriteAllText(next, "");
             Assert.Equal(Path.Combine(folder, "scan (2).xml"), Serialization.UpdateFilename(file));
+            string cwd = Directory.GetCurrentDirectory();
+            Directory.SetCurrentDirectory(folder);
+            Assert.Equal("scan (2).xml", Serialization.UpdateFilename("scan.xml"));
+            Directory.SetCurrentDirectory(cwd);
             Directory.Delete(folder, true);
 
             Assert.True(Serialization.IsValidFilename("scan.xml"));

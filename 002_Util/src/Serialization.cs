@@ -11,10 +11,11 @@ namespace Util
         public static void SerializeToXML(Type t, Object obj, string filename)
         {
             XmlSerializer s = new XmlSerializer(t);
-            // The writer is not disposed if Serialize throws.
-            TextWriter w = new StreamWriter(filename);
-            s.Serialize(w, obj);
-            w.Close();
+            using (TextWriter w = new StreamWriter(filename))
+            {
+                s.Serialize(w, obj);
+                w.Close();
+            }
         }
 
         public static Object DeserializeFromXML(Type t, string filename)
@@ -42,7 +43,8 @@ namespace Util
         {
             file = Path.GetFileNameWithoutExtension(file);
             // Compares names without extensions, so "a.txt" counts as taken when "a.png" exists.
-            return Directory.GetFiles(path).Select(str => Path.GetFileNameWithoutExtension(str)).Contains(file);
+            // An empty path, as a bare file name gives, is the current folder.
+            return Directory.GetFiles(path == "" ? "." : path).Select(str => Path.GetFileNameWithoutExtension(str)).Contains(file);
         }
         
         /// <summary>
