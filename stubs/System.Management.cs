@@ -62,9 +62,11 @@ namespace System.Management
                 {
                     string driver = First(ReadFields(Path.Combine(card, "device/uevent"), '='), "DRIVER");
                     string moduleVersion = "/sys/module/" + driver + "/version";
+                    // An adapter that drives a framebuffer reports its depth; one with none is inactive.
+                    string framebuffer = Directory.Exists(card + "/device/graphics") ? Directory.GetDirectories(card + "/device/graphics", "fb*").FirstOrDefault() : null;
                     yield return new Dictionary<string, object>
                     {
-                        { "CurrentBitsPerPixel", null },
+                        { "CurrentBitsPerPixel", framebuffer == null ? null : (object)uint.Parse(File.ReadAllText(framebuffer + "/bits_per_pixel").Trim()) },
                         { "Description", driver == "" ? Path.GetFileName(card) : driver },
                         { "DriverVersion", File.ReadAllText(File.Exists(moduleVersion) ? moduleVersion : "/proc/sys/kernel/osrelease").Trim() },
                         { "DeviceID", Path.GetFileName(card) },

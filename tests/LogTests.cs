@@ -36,8 +36,8 @@ namespace Tests
             Log.WriteLine("scan {0} of {1}", 2, 3);
             Assert.EndsWith("] scan 2 of 3" + Environment.NewLine, hooked.Last());
             Assert.EndsWith(hooked.Last(), File.ReadAllText(file));
-            Log.DebugLog("debug");
-            Assert.Contains("debug // Thread: ", hooked.Last());
+            Log.DebugLog("debug {x}");
+            Assert.Contains("debug {x} // Thread: ", hooked.Last());
             Log.WriteException(new InvalidOperationException("broken"));
             Assert.Contains("System.InvalidOperationException: broken", File.ReadAllText(file));
         }

@@ -107,24 +107,24 @@ namespace Util
                 WriteLogLine("OSVersion: " + getOSVersion().Trim().Replace(Environment.NewLine, " "));
 
                 WriteLogLine("--- GPU ---");
-                ManagementObjectSearcher searcher = new ManagementObjectSearcher("SELECT * FROM Win32_VideoController");
+                using (ManagementObjectSearcher searcher = new ManagementObjectSearcher("SELECT * FROM Win32_VideoController"))
                 foreach (ManagementObject mo in searcher.Get())
                 {
-                    // Adapters without a CurrentBitsPerPixel property are skipped.
-                    if (mo.Properties["CurrentBitsPerPixel"] != null)
+                    // Adapters without a CurrentBitsPerPixel value, the inactive ones, are skipped.
+                    if (mo.Properties["CurrentBitsPerPixel"].Value != null)
                     {
                         PropertyData description = mo.Properties["Description"];
                         PropertyData driver = mo.Properties["DriverVersion"];
                         PropertyData deviceID = mo.Properties["DeviceID"];
-                        if (driver != null && description != null)
+                        if (driver.Value != null && description.Value != null)
                         {
                             WriteLogLine("VideoController: " + description.Value.ToString());
                         }
-                        if (driver != null)
+                        if (driver.Value != null)
                         {
                             WriteLogLine("DriverVersion: " + driver.Value.ToString());
                         }
-                        if (deviceID != null)
+                        if (deviceID.Value != null)
                         {
                             WriteLogLine("DeviceID: " + deviceID.Value.ToString());
                         }
@@ -155,8 +155,8 @@ namespace Util
         public static void DebugLog(string str)
         {
             // Frame 1 is the caller of DebugLog, so the location written is where DebugLog was
-            // called.
-            WriteLine($"{str} // Thread: {System.Threading.Thread.CurrentThread.ManagedThreadId.ToString() }//" + new StackTrace(true).GetFrame(1).ToString());
+            // called. The message goes in as an argument, so braces in it are written as they are.
+            WriteLine("{0}", $"{str} // Thread: {System.Threading.Thread.CurrentThread.ManagedThreadId.ToString() }//" + new StackTrace(true).GetFrame(1).ToString());
         }
 
         /// <summary>
@@ -168,7 +168,7 @@ namespace Util
         {
             if (!_initialized) return;
             int iLog = 0;
-            Registry.GetValue(@"HKEY_CURRENT_USER\Software\RalvoNex\" + ProgramName, "log", 0);
+            iLog = Convert.ToInt32(Registry.GetValue(@"HKEY_CURRENT_USER\Software\RalvoNex\" + ProgramName, "log", 0));
 
             // The format string is applied even when args is empty, so a literal brace in it
             // throws.
@@ -189,7 +189,7 @@ namespace Util
         {
             if (!_initialized) return;
             int iLog = 0;
-            Registry.GetValue(@"HKEY_CURRENT_USER\Software\RalvoNex\" + ProgramName, "log", 0);
+            iLog = Convert.ToInt32(Registry.GetValue(@"HKEY_CURRENT_USER\Software\RalvoNex\" + ProgramName, "log", 0));
             if (iLog == 0)
             {
                 WriteToLogFile(string.Format("[{0}] {1}{2}", DateTime.Now, line, Environment.NewLine));
