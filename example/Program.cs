@@ -21,7 +21,8 @@ namespace Example
             config.SetValue("Example", "Rotation", 90);
             int rotation = config.GetValueInt("/config/Example/Rotation", 0);
 
-            // new Bitmap(Image) gives 32 bits a pixel, as CropImage needs.
+            // new Bitmap(Image) gives 32 bits a pixel, never an indexed format that TransformBitmap
+            // could not draw on.
             using (Image file = Image.FromFile(args[1]))
             using (Bitmap image = new Bitmap(file))
             using (Bitmap turned = ImageUtil.TransformBitmap(image, rotation, false, false))
