@@ -63,7 +63,8 @@ namespace System.Management
                     string driver = First(ReadFields(Path.Combine(card, "device/uevent"), '='), "DRIVER");
                     string moduleVersion = "/sys/module/" + driver + "/version";
                     // An adapter that drives a framebuffer reports its depth; one with none is inactive.
-                    string framebuffer = Directory.Exists(card + "/device/graphics") ? Directory.GetDirectories(card + "/device/graphics", "fb*").FirstOrDefault() : null;
+                    string graphics = Path.Combine(card, "device/graphics");
+                    string framebuffer = Directory.Exists(graphics) ? Directory.GetDirectories(graphics, "fb*").FirstOrDefault() : null;
                     yield return new Dictionary<string, object>
                     {
                         { "CurrentBitsPerPixel", framebuffer == null ? null : (object)uint.Parse(File.ReadAllText(framebuffer + "/bits_per_pixel").Trim()) },

@@ -167,8 +167,7 @@ namespace Util
         public static void WriteLine(string format, params object[] args)
         {
             if (!_initialized) return;
-            int iLog = 0;
-            iLog = Convert.ToInt32(Registry.GetValue(@"HKEY_CURRENT_USER\Software\RalvoNex\" + ProgramName, "log", 0));
+            int iLog = Convert.ToInt32(Registry.GetValue(@"HKEY_CURRENT_USER\Software\RalvoNex\" + ProgramName, "log", 0));
 
             // The format string is applied even when args is empty, so a literal brace in it
             // throws.
@@ -188,8 +187,7 @@ namespace Util
         private static void WriteLogLine(string line)
         {
             if (!_initialized) return;
-            int iLog = 0;
-            iLog = Convert.ToInt32(Registry.GetValue(@"HKEY_CURRENT_USER\Software\RalvoNex\" + ProgramName, "log", 0));
+            int iLog = Convert.ToInt32(Registry.GetValue(@"HKEY_CURRENT_USER\Software\RalvoNex\" + ProgramName, "log", 0));
             if (iLog == 0)
             {
                 WriteToLogFile(string.Format("[{0}] {1}{2}", DateTime.Now, line, Environment.NewLine));
