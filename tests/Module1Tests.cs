@@ -1,6 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
-using b;
+using CrtImplementationDetails;
 using FilterLibNet;
 using Xunit;
 

@@ -1,5 +1,5 @@
 #pragma warning disable 105
-using b;
+using CrtImplementationDetails;
 using System;
 using System.Diagnostics;
 using System.Runtime.CompilerServices;
@@ -1016,9 +1016,9 @@ namespace FilterLibNet
         [SecuritySafeCritical]
         internal static unsafe void InitializeDefaultDomain(LanguageSupport* self)
         {
-            // The message given to doe names the step that follows it. Keep each message paired
-            // with its step if the order changes.
-            doe((ajw*)self, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
+            // The message given to SetMessage names the step that follows it. Keep each message
+            // paired with its step if the order changes.
+            SetMessage((gcroot*)self, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
             dng();
         }
 
@@ -1026,7 +1026,7 @@ namespace FilterLibNet
         [SecurityCritical]
         internal static unsafe void RegisterUnloadEvents(LanguageSupport* self)
         {
-            doe((ajw*)self, "The C++ module failed to load during registration for the unload events.\n");
+            SetMessage((gcroot*)self, "The C++ module failed to load during registration for the unload events.\n");
             // OnDomainUnload is registered here, so domain unload runs the exit callback and the
             // bjk decrement.
             RegisterModuleUninitializer(new EventHandler(OnDomainUnload));
@@ -1111,14 +1111,14 @@ namespace FilterLibNet
         [SecurityCritical]
         internal static unsafe LanguageSupport* Construct(LanguageSupport* self)
         {
-            dog((ajw*)self);
+            ConstructMessage((gcroot*)self);
             return self;
         }
 
         [SecurityCritical]
         internal static unsafe void Destruct(LanguageSupport* self)
         {
-            dof((ajw*)self);
+            DestructMessage((gcroot*)self);
         }
     }
 }

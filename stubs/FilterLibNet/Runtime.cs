@@ -6,9 +6,9 @@
 using System;
 using System.Runtime.InteropServices;
 using System.Threading;
-using b;
+using CrtImplementationDetails;
 
-namespace b
+namespace CrtImplementationDetails
 {
     internal class ModuleLoadException : Exception
     {
@@ -47,16 +47,16 @@ namespace b
     }
 
     /// <summary>
-    /// The slot that holds the current step's message, as a GC handle to the string.
+    /// The gcroot that holds the current step's message, as a GC handle to the string.
     /// </summary>
-    internal struct ajw
+    internal struct gcroot
     {
         internal IntPtr message;
     }
 
     internal struct LanguageSupport
     {
-        internal ajw step;
+        internal gcroot step;
     }
 
     internal enum Progress
@@ -152,18 +152,18 @@ namespace FilterLibNet
             NativeExitCallback(null);
         }
 
-        internal static unsafe void dog(ajw* self)
+        internal static unsafe void ConstructMessage(gcroot* self)
         {
             self->message = GCHandle.ToIntPtr(GCHandle.Alloc(null));
         }
 
-        internal static unsafe void doe(ajw* self, string message)
+        internal static unsafe void SetMessage(gcroot* self, string message)
         {
             GCHandle handle = GCHandle.FromIntPtr(self->message);
             handle.Target = message;
         }
 
-        internal static unsafe void dof(ajw* self)
+        internal static unsafe void DestructMessage(gcroot* self)
         {
             GCHandle.FromIntPtr(self->message).Free();
         }
