@@ -160,50 +160,50 @@ namespace Tests
         {
             // The static constructor ran the load steps in the default domain.
             Assert.True(Module1.GetStartedFlag());
-            Assert.Equal(1, Module1.bjl);
+            Assert.Equal(1, Module1.Initialized);
             Assert.False(Module1.NeedsInitialization());
 
-            Module1.bjj = false;
+            Module1.InitializedPerProcess = false;
             Assert.True(Module1.NeedsInitialization());
-            Module1.bjj = true;
-            Module1.bjq = false;
+            Module1.InitializedPerProcess = true;
+            Module1.InitializedNative = false;
             Module1.__scrt_current_native_startup_state = __scrt_native_startup_state.uninitialized;
             Assert.True(Module1.NeedsInitialization());
 
-            // _cexit and the state reset run only while bjn is set.
-            Module1.bjq = true;
-            Module1.bjn = false;
+            // _cexit and the state reset run only while InitializedNativeFromCCTOR is set.
+            Module1.InitializedNative = true;
+            Module1.InitializedNativeFromCCTOR = false;
             Module1.__scrt_current_native_startup_state = __scrt_native_startup_state.initialized;
             Assert.Equal(0, Module1.NativeExitCallback(null));
             Assert.Equal(__scrt_native_startup_state.initialized, Module1.__scrt_current_native_startup_state);
-            Assert.False(Module1.bjj || Module1.bjq);
-            Module1.bjn = true;
+            Assert.False(Module1.InitializedPerProcess || Module1.InitializedNative);
+            Module1.InitializedNativeFromCCTOR = true;
             Module1.NativeExitCallback(null);
             Assert.Equal(__scrt_native_startup_state.uninitialized, Module1.__scrt_current_native_startup_state);
-            Assert.False(Module1.bjn);
+            Assert.False(Module1.InitializedNativeFromCCTOR);
 
-            // OnDomainUnload: nothing while bjl is 0, then once until bjf is reset; the last domain
-            // runs the native exit.
-            Module1.bjk = 2;
-            Module1.bjl = 0;
+            // OnDomainUnload: nothing while Initialized is 0, then once until Uninitialized is
+            // reset; the last domain runs the native exit.
+            Module1.DomainCount = 2;
+            Module1.Initialized = 0;
             Module1.OnDomainUnload(null, EventArgs.Empty);
-            Assert.Equal(2, Module1.bjk);
-            Module1.bjl = 1;
+            Assert.Equal(2, Module1.DomainCount);
+            Module1.Initialized = 1;
             Module1.OnDomainUnload(null, EventArgs.Empty);
             Module1.OnDomainUnload(null, EventArgs.Empty);
-            Assert.Equal(1, Module1.bjk);
-            Module1.ResetCounterF();
-            Module1.bjq = true;
+            Assert.Equal(1, Module1.DomainCount);
+            Module1.ResetUninitialized();
+            Module1.InitializedNative = true;
             Module1.OnDomainUnload(null, EventArgs.Empty);
-            Assert.Equal(0, Module1.bjk);
-            Assert.False(Module1.bjq);
+            Assert.Equal(0, Module1.DomainCount);
+            Assert.False(Module1.InitializedNative);
 
             // CleanupAfterFailure takes the same steps without the gate and returns.
-            Module1.bjk = 1;
-            Module1.bjq = true;
+            Module1.DomainCount = 1;
+            Module1.InitializedNative = true;
             Module1.CleanupAfterFailure(null, new Exception("load"));
-            Assert.Equal(0, Module1.bjk);
-            Assert.False(Module1.bjq);
+            Assert.Equal(0, Module1.DomainCount);
+            Assert.False(Module1.InitializedNative);
 
             Exception inner = new Exception("first"), nested = new Exception("second");
             var ex = Assert.Throws<ModuleLoadExceptionHandlerException>(() => Module1.ThrowNestedModuleLoadException(inner, nested));

@@ -963,29 +963,30 @@ namespace FilterLibNet
         [return: MarshalAs(UnmanagedType.U1)]
         internal static bool NeedsInitialization()
         {
-            // True in two cases. The first is when dnc() holds and bjj is not set. The second is
-            // when dnd() holds, bjq is not set, and native startup is still uninitialized.
-            return (dnc() && !bjj)
-                   || (dnd() && !bjq && __scrt_current_native_startup_state == __scrt_native_startup_state.uninitialized);
+            // True in two cases. The first is when HasPerProcess() holds and InitializedPerProcess
+            // is not set. The second is when HasNative() holds, InitializedNative is not set, and
+            // native startup is still uninitialized.
+            return (HasPerProcess() && !InitializedPerProcess)
+                   || (HasNative() && !InitializedNative && __scrt_current_native_startup_state == __scrt_native_startup_state.uninitialized);
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
         internal static bool GetStartedFlag()
         {
-            return bjh;
+            return Started;
         }
 
-        internal static void ResetCounterL()
+        internal static void ResetInitialized()
         {
-            bjl = 0;
+            Initialized = 0;
         }
 
         /// <summary>
-        /// Setting bjf back to 0 lets the OnDomainUnload body run again.
+        /// Setting Uninitialized back to 0 lets the OnDomainUnload body run again.
         /// </summary>
-        internal static void ResetCounterF()
+        internal static void ResetUninitialized()
         {
-            bjf = 0;
+            Uninitialized = 0;
         }
 
         internal static void ResetFlagO()
@@ -1019,7 +1020,7 @@ namespace FilterLibNet
             // The message given to SetMessage names the step that follows it. Keep each message
             // paired with its step if the order changes.
             SetMessage((gcroot*)self, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
-            dng();
+            RunNativeStartup();
         }
 
         [DebuggerStepThrough]
@@ -1028,7 +1029,7 @@ namespace FilterLibNet
         {
             SetMessage((gcroot*)self, "The C++ module failed to load during registration for the unload events.\n");
             // OnDomainUnload is registered here, so domain unload runs the exit callback and the
-            // bjk decrement.
+            // DomainCount decrement.
             RegisterModuleUninitializer(new EventHandler(OnDomainUnload));
         }
 
@@ -1041,21 +1042,22 @@ namespace FilterLibNet
         [SecurityCritical]
         internal static unsafe int NativeExitCallback(void* cookie)
         {
-            // Order matters here. The exit callback runs first and bjj is cleared. _cexit runs
-            // only if bjn is set. Clearing bjn afterwards stops a repeat call from running _cexit
-            // twice. Setting the startup state back to uninitialized, together with clearing bjq,
-            // lets NeedsInitialization report true again whenever dnd() holds. The result is
-            // always 0.
+            // Order matters here. The exit callback runs first and InitializedPerProcess is
+            // cleared. _cexit runs only if InitializedNativeFromCCTOR is set. Clearing
+            // InitializedNativeFromCCTOR afterwards stops a repeat call from running _cexit twice.
+            // Setting the startup state back to uninitialized, together with clearing
+            // InitializedNative, lets NeedsInitialization report true again whenever HasNative()
+            // holds. The result is always 0.
             _exit_callback();
-            bjj = false;
-            if (bjn)
+            InitializedPerProcess = false;
+            if (InitializedNativeFromCCTOR)
             {
                 _cexit();
                 __scrt_current_native_startup_state = __scrt_native_startup_state.uninitialized;
-                bjn = false;
+                InitializedNativeFromCCTOR = false;
             }
 
-            bjq = false;
+            InitializedNative = false;
             return 0;
         }
 
@@ -1064,16 +1066,17 @@ namespace FilterLibNet
         [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
         internal static void OnDomainUnload(object sender, EventArgs args)
         {
-            // The body runs only when bjl is non-zero. Interlocked.Exchange lets exactly one
-            // caller through until ResetCounterF sets bjf back to 0. The caller whose decrement
-            // takes bjk to zero also calls dnx, and only after the app exit callback has run.
-            if (bjl != 0 && Interlocked.Exchange(ref bjf, 1) == 0)
+            // The body runs only when Initialized is non-zero. Interlocked.Exchange lets exactly
+            // one caller through until ResetUninitialized sets Uninitialized back to 0. The caller
+            // whose decrement takes DomainCount to zero also calls RunNativeExit, and only after
+            // the app exit callback has run.
+            if (Initialized != 0 && Interlocked.Exchange(ref Uninitialized, 1) == 0)
             {
-                bool lastDomain = Interlocked.Decrement(ref bjk) == 0;
+                bool lastDomain = Interlocked.Decrement(ref DomainCount) == 0;
                 RunAppExitCallback();
                 if (lastDomain)
                 {
-                    dnx();
+                    RunNativeExit();
                 }
             }
         }
@@ -1085,15 +1088,16 @@ namespace FilterLibNet
         {
             try
             {
-                // Uses the same decrement, exit callback and dnx sequence as OnDomainUnload, but
-                // without the bjf gate. If the cleanup itself throws, a nested load exception is
-                // raised that carries both the original and the new exception. If cleanup
-                // succeeds, the method returns normally and innerException is not rethrown here.
-                bool lastDomain = Interlocked.Decrement(ref bjk) == 0;
+                // Uses the same decrement, exit callback and RunNativeExit sequence as
+                // OnDomainUnload, but without the Uninitialized gate. If the cleanup itself throws,
+                // a nested load exception is raised that carries both the original and the new
+                // exception. If cleanup succeeds, the method returns normally and innerException is
+                // not rethrown here.
+                bool lastDomain = Interlocked.Decrement(ref DomainCount) == 0;
                 RunAppExitCallback();
                 if (lastDomain)
                 {
-                    dnx();
+                    RunNativeExit();
                 }
             }
             catch (Exception nestedException)

@@ -81,8 +81,8 @@ namespace FilterLibNet
     internal partial class Module1
     {
         internal static Progress bjd, bjg, bjm, bjp;
-        internal static int bjf, bjk, bjl;
-        internal static bool bjh, bjj, bjn, bjo, bjq;
+        internal static int Uninitialized, DomainCount, Initialized;
+        internal static bool Started, InitializedPerProcess, InitializedNativeFromCCTOR, bjo, InitializedNative;
         internal static uint __scrt_native_dllmain_reason = uint.MaxValue;
         internal static __scrt_native_startup_state __scrt_current_native_startup_state;
 
@@ -96,11 +96,11 @@ namespace FilterLibNet
             Construct(&languageSupport);
             try
             {
-                Interlocked.Increment(ref bjk);
+                Interlocked.Increment(ref DomainCount);
                 InitializeDefaultDomain(&languageSupport);
                 RegisterUnloadEvents(&languageSupport);
-                bjh = true;
-                bjl = 1;
+                Started = true;
+                Initialized = 1;
             }
             catch (Exception ex)
             {
@@ -115,9 +115,9 @@ namespace FilterLibNet
         }
 
         /// <summary>
-        /// True in the default domain, which runs the native startup.
+        /// True in the default domain, which runs the per-process startup.
         /// </summary>
-        internal static bool dnc()
+        internal static bool HasPerProcess()
         {
             return AppDomain.CurrentDomain.IsDefaultAppDomain();
         }
@@ -125,7 +125,7 @@ namespace FilterLibNet
         /// <summary>
         /// True: this image has a native part.
         /// </summary>
-        internal static bool dnd()
+        internal static bool HasNative()
         {
             return true;
         }
@@ -133,21 +133,21 @@ namespace FilterLibNet
         /// <summary>
         /// The native startup of the default domain.
         /// </summary>
-        internal static void dng()
+        internal static void RunNativeStartup()
         {
             if (NeedsInitialization())
             {
                 __scrt_current_native_startup_state = __scrt_native_startup_state.initialized;
-                bjj = dnc();
-                bjn = true;
-                bjq = true;
+                InitializedPerProcess = HasPerProcess();
+                InitializedNativeFromCCTOR = true;
+                InitializedNative = true;
             }
         }
 
         /// <summary>
         /// The native exit, once the last domain has gone.
         /// </summary>
-        internal static unsafe void dnx()
+        internal static unsafe void RunNativeExit()
         {
             NativeExitCallback(null);
         }
