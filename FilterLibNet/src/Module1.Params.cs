@@ -6,37 +6,37 @@ namespace FilterLibNet
     /// </summary>
     internal partial class Module1
     {
-        internal static unsafe void bup(int proxy, int value)
+        internal static unsafe void SetIntValue(int proxy, int value)
         {
             ((int_param_proxy*)proxy)->value = value;
         }
 
-        internal static unsafe int buq(int proxy)
+        internal static unsafe int GetIntValue(int proxy)
         {
             return ((int_param_proxy*)proxy)->value;
         }
 
-        internal static unsafe void bun(int proxy, float value)
+        internal static unsafe void SetFloatValue(int proxy, float value)
         {
             ((float_param_proxy*)proxy)->value = value;
         }
 
-        internal static unsafe float buo(int proxy)
+        internal static unsafe float GetFloatValue(int proxy)
         {
             return ((float_param_proxy*)proxy)->value;
         }
 
-        internal static unsafe void bul(int proxy, bool value)
+        internal static unsafe void SetBoolValue(int proxy, bool value)
         {
             ((bool_param_proxy*)proxy)->value = value;
         }
 
-        internal static unsafe bool bum(int proxy)
+        internal static unsafe bool GetBoolValue(int proxy)
         {
             return ((bool_param_proxy*)proxy)->value;
         }
 
-        internal static unsafe void dmr(FilterLibNet.j.__l2.ei* closure, std.gr* value)
+        internal static unsafe void SetListValue(FilterLibNet.j.__l2.ei* closure, std.gr* value)
         {
             ((list_param_proxy*)closure->proxy)->value = *value;
         }

@@ -195,12 +195,12 @@ namespace FilterLibNet
         {
             // Walks the half-open range [_First, _Last) with a fixed stride of 56 bytes. This
             // matches the size freed in the filter_factory DeletingDestructor. Only the member at
-            // offset 16 is passed to cve; the other bytes need no teardown here. _Last must be
-            // _First plus a whole multiple of 56, or the != test never stops the loop. An empty
-            // range does nothing.
+            // offset 16 is passed to DestroyMember; the other bytes need no teardown here. _Last
+            // must be _First plus a whole multiple of 56, or the != test never stops the loop. An
+            // empty range does nothing.
             while (_First != _Last)
             {
-                cve((std.wy*)((byte*)_First + 16));
+                DestroyMember((std.wy*)((byte*)_First + 16));
                 _First = (brarerix.filter.filter_factory*)((byte*)_First + 56);
             }
         }
@@ -291,12 +291,12 @@ namespace FilterLibNet
 
         internal static unsafe void* DeletingDestructor(std.jc* self, uint flags)
         {
-            // The first 4 bytes hold a pointer. Zero means nothing was allocated, so bzr is
-            // skipped.
+            // The first 4 bytes hold a pointer. Zero means nothing was allocated, so
+            // DeleteListProxy is skipped.
             int pointer = *(int*)self;
             if (pointer != 0)
             {
-                bzr((std.og*)self, pointer);
+                DeleteListProxy((std.og*)self, pointer);
             }
 
             // Bit 0 of flags asks for the 4-byte object itself to be freed. Without it, only the
@@ -315,7 +315,7 @@ namespace FilterLibNet
             int pointer = *(int*)self;
             if (pointer != 0)
             {
-                bzz((std.oi*)self, pointer);
+                DeleteBoolProxy((std.oi*)self, pointer);
             }
 
             if ((flags & 1u) != 0u)
@@ -331,7 +331,7 @@ namespace FilterLibNet
             int pointer = *(int*)self;
             if (pointer != 0)
             {
-                cah((std.ok*)self, pointer);
+                DeleteFloatProxy((std.ok*)self, pointer);
             }
 
             if ((flags & 1u) != 0u)
@@ -347,7 +347,7 @@ namespace FilterLibNet
             int pointer = *(int*)self;
             if (pointer != 0)
             {
-                cap((std.om*)self, pointer);
+                DeleteIntProxy((std.om*)self, pointer);
             }
 
             if ((flags & 1u) != 0u)
@@ -360,12 +360,12 @@ namespace FilterLibNet
 
         internal static unsafe void* DeletingDestructor(std.kn* self, uint flags)
         {
-            // The value at offset 4 is passed to blg only when non-zero. With bit 0 of flags set,
-            // the whole 8-byte object is freed.
+            // The value at offset 4 is passed to ReleaseCountBlock only when non-zero. With bit 0
+            // of flags set, the whole 8-byte object is freed.
             uint counter = (uint)(*(int*)((byte*)self + 4));
             if (counter != 0u)
             {
-                blg(counter);
+                ReleaseCountBlock(counter);
             }
 
             if ((flags & 1u) != 0u)
@@ -429,9 +429,9 @@ namespace FilterLibNet
 
         internal static unsafe void DestroyBackout(std.yj* self)
         {
-            // Passes start, end and allocator to cpq. The range is non-empty only if
-            // ReleaseBackout was not called.
-            cpq(*(int*)self, *(int*)((byte*)self + 4), *(int*)((byte*)self + 8));
+            // Passes start, end and allocator to DestroyIntProxyRange. The range is non-empty only
+            // if ReleaseBackout was not called.
+            DestroyIntProxyRange(*(int*)self, *(int*)((byte*)self + 4), *(int*)((byte*)self + 8));
         }
 
         /// <summary>
@@ -456,7 +456,7 @@ namespace FilterLibNet
 
         internal static unsafe void DestroyBackout(std.yk* self)
         {
-            cpp(*(int*)self, *(int*)((byte*)self + 4), *(int*)((byte*)self + 8));
+            DestroyFloatProxyRange(*(int*)self, *(int*)((byte*)self + 4), *(int*)((byte*)self + 8));
         }
 
         internal static unsafe std.yk* InitBackout(std.yk* self, std.jg* _Dest, std.ou* _Al_)
@@ -476,7 +476,7 @@ namespace FilterLibNet
 
         internal static unsafe void DestroyBackout(std.yl* self)
         {
-            cpo(*(int*)self, *(int*)((byte*)self + 4), *(int*)((byte*)self + 8));
+            DestroyBoolProxyRange(*(int*)self, *(int*)((byte*)self + 4), *(int*)((byte*)self + 8));
         }
 
         internal static unsafe std.yl* InitBackout(std.yl* self, std.je* _Dest, std.os* _Al_)
@@ -496,7 +496,7 @@ namespace FilterLibNet
 
         internal static unsafe void DestroyBackout(std.ym* self)
         {
-            cpn(*(int*)self, *(int*)((byte*)self + 4), *(int*)((byte*)self + 8));
+            DestroyListProxyRange(*(int*)self, *(int*)((byte*)self + 4), *(int*)((byte*)self + 8));
         }
 
         internal static unsafe std.ym* InitBackout(std.ym* self, std.jc* _Dest, std.op* _Al_)
@@ -531,7 +531,7 @@ namespace FilterLibNet
 
         internal static unsafe void DestroyBackout(std.yo* self)
         {
-            cpr(*(int*)self, *(int*)((byte*)self + 4), *(int*)((byte*)self + 8));
+            DestroySharedPtrRange(*(int*)self, *(int*)((byte*)self + 4), *(int*)((byte*)self + 8));
         }
 
         internal static unsafe std.yo* InitBackout(std.yo* self, std.kn* _Dest, std.qn* _Al_)
@@ -574,7 +574,7 @@ namespace FilterLibNet
         {
             // The captured pointer sits at offset 4 of the closure. InvokeLambda, InvokeTarget and
             // DoCall must all read the same offset.
-            bup(*(int*)((byte*)self + 4), *value);
+            SetIntValue(*(int*)((byte*)self + 4), *value);
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
@@ -585,7 +585,7 @@ namespace FilterLibNet
 
         internal static unsafe int InvokeLambda(FilterLibNet.l.__l2.eb* self)
         {
-            return buq(*(int*)((byte*)self + 4));
+            return GetIntValue(*(int*)((byte*)self + 4));
         }
 
         internal static unsafe FilterLibNet.float_param_proxy** ForwardArg(FilterLibNet.float_param_proxy** _Arg)
@@ -602,7 +602,7 @@ namespace FilterLibNet
         internal static unsafe void InvokeLambda(FilterLibNet.f.__l2.ee* self, float* value)
         {
             float newValue = *value;
-            bun(*(int*)((byte*)self + 4), newValue);
+            SetFloatValue(*(int*)((byte*)self + 4), newValue);
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
@@ -613,7 +613,7 @@ namespace FilterLibNet
 
         internal static unsafe float InvokeLambda(FilterLibNet.f.__l2.ed* self)
         {
-            return buo(*(int*)((byte*)self + 4));
+            return GetFloatValue(*(int*)((byte*)self + 4));
         }
 
         internal static unsafe FilterLibNet.bool_param_proxy** ForwardArg(FilterLibNet.bool_param_proxy** _Arg)
@@ -630,7 +630,7 @@ namespace FilterLibNet
         internal static unsafe void InvokeLambda(FilterLibNet.g.__l2.eg* self, bool* value)
         {
             // The bool is read as a raw byte, so any non-zero byte counts as true.
-            bul(*(int*)((byte*)self + 4), *(byte*)value != 0);
+            SetBoolValue(*(int*)((byte*)self + 4), *(byte*)value != 0);
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
@@ -642,7 +642,7 @@ namespace FilterLibNet
         [return: MarshalAs(UnmanagedType.U1)]
         internal static unsafe bool InvokeLambda(FilterLibNet.g.__l2.ef* self)
         {
-            return bum(*(int*)((byte*)self + 4));
+            return GetBoolValue(*(int*)((byte*)self + 4));
         }
 
         internal static unsafe FilterLibNet.list_param_proxy** ForwardArg(FilterLibNet.list_param_proxy** _Arg)
@@ -658,9 +658,9 @@ namespace FilterLibNet
 
         internal static unsafe void InvokeLambda(FilterLibNet.j.__l2.ei* self, std.gr* value)
         {
-            // Unlike the other closures, the whole closure is passed to dmr, not the pointer at
-            // offset 4.
-            dmr(self, value);
+            // Unlike the other closures, the whole closure is passed to SetListValue, not the
+            // pointer at offset 4.
+            SetListValue(self, value);
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
@@ -691,9 +691,9 @@ namespace FilterLibNet
         internal static unsafe void EmplaceBack(std.yn* self, std.gr* value)
         {
             // Builds the new element at the current end pointer (offset 4), then advances the end
-            // by 24, the element stride. The end moves only after dsm returns, so if dsm throws,
-            // the end never covers an element that was not built.
-            dsm(*(int*)((byte*)self + 4), value);
+            // by 24, the element stride. The end moves only after ConstructString returns, so if
+            // ConstructString throws, the end never covers an element that was not built.
+            ConstructString(*(int*)((byte*)self + 4), value);
             *(int*)((byte*)self + 4) = *(int*)((byte*)self + 4) + 24;
         }
 
@@ -706,7 +706,7 @@ namespace FilterLibNet
 
         internal static unsafe void DestroyElement(std.xd* allocator, brarerix.filter.filter_factory* _Ptr)
         {
-            cve((std.wy*)((byte*)_Ptr + 16));
+            DestroyMember((std.wy*)((byte*)_Ptr + 16));
         }
 
         internal static unsafe FilterLibNet.o.__l2.ea* ForwardArg(FilterLibNet.o.__l2.ea* _Arg)
@@ -779,7 +779,7 @@ namespace FilterLibNet
         {
             // Same teardown as one step of DestroyRange. The 56 passed to delete must match the
             // stride used there.
-            cve((std.wy*)((byte*)self + 16));
+            DestroyMember((std.wy*)((byte*)self + 16));
             if ((flags & 1u) != 0u)
             {
                 delete((void*)self, 56u);
@@ -795,7 +795,7 @@ namespace FilterLibNet
 
         internal static unsafe void InvokeTarget(FilterLibNet.l.__l2.ec* _Obj, int* value)
         {
-            bup(*(int*)((byte*)_Obj + 4), *value);
+            SetIntValue(*(int*)((byte*)_Obj + 4), *value);
         }
 
         internal static unsafe FilterLibNet.l.__l2.eb* MoveArg(FilterLibNet.l.__l2.eb* _Arg)
@@ -805,7 +805,7 @@ namespace FilterLibNet
 
         internal static unsafe int InvokeTarget(FilterLibNet.l.__l2.eb* _Obj)
         {
-            return buq(*(int*)((byte*)_Obj + 4));
+            return GetIntValue(*(int*)((byte*)_Obj + 4));
         }
 
         internal static unsafe FilterLibNet.f.__l2.ee* MoveArg(FilterLibNet.f.__l2.ee* _Arg)
@@ -816,7 +816,7 @@ namespace FilterLibNet
         internal static unsafe void InvokeTarget(FilterLibNet.f.__l2.ee* _Obj, float* value)
         {
             float newValue = *value;
-            bun(*(int*)((byte*)_Obj + 4), newValue);
+            SetFloatValue(*(int*)((byte*)_Obj + 4), newValue);
         }
 
         internal static unsafe FilterLibNet.f.__l2.ed* MoveArg(FilterLibNet.f.__l2.ed* _Arg)
@@ -826,7 +826,7 @@ namespace FilterLibNet
 
         internal static unsafe float InvokeTarget(FilterLibNet.f.__l2.ed* _Obj)
         {
-            return buo(*(int*)((byte*)_Obj + 4));
+            return GetFloatValue(*(int*)((byte*)_Obj + 4));
         }
 
         internal static unsafe FilterLibNet.g.__l2.eg* MoveArg(FilterLibNet.g.__l2.eg* _Arg)
@@ -836,7 +836,7 @@ namespace FilterLibNet
 
         internal static unsafe void InvokeTarget(FilterLibNet.g.__l2.eg* _Obj, bool* value)
         {
-            bul(*(int*)((byte*)_Obj + 4), *(byte*)value != 0);
+            SetBoolValue(*(int*)((byte*)_Obj + 4), *(byte*)value != 0);
         }
 
         internal static unsafe FilterLibNet.g.__l2.ef* MoveArg(FilterLibNet.g.__l2.ef* _Arg)
@@ -847,7 +847,7 @@ namespace FilterLibNet
         [return: MarshalAs(UnmanagedType.U1)]
         internal static unsafe bool InvokeTarget(FilterLibNet.g.__l2.ef* _Obj)
         {
-            return bum(*(int*)((byte*)_Obj + 4));
+            return GetBoolValue(*(int*)((byte*)_Obj + 4));
         }
 
         internal static unsafe FilterLibNet.j.__l2.ei* MoveArg(FilterLibNet.j.__l2.ei* _Arg)
@@ -857,7 +857,7 @@ namespace FilterLibNet
 
         internal static unsafe void InvokeTarget(FilterLibNet.j.__l2.ei* _Obj, std.gr* value)
         {
-            dmr(_Obj, value);
+            SetListValue(_Obj, value);
         }
 
         internal static unsafe FilterLibNet.j.__l2.eh* MoveArg(FilterLibNet.j.__l2.eh* _Arg)
@@ -881,34 +881,34 @@ namespace FilterLibNet
 
         internal static unsafe void DoCall(FilterLibNet.l.__l2.ec* _Obj, int* value)
         {
-            bup(*(int*)((byte*)_Obj + 4), *value);
+            SetIntValue(*(int*)((byte*)_Obj + 4), *value);
         }
 
         internal static unsafe int DoCall(FilterLibNet.l.__l2.eb* _Obj)
         {
-            return buq(*(int*)((byte*)_Obj + 4));
+            return GetIntValue(*(int*)((byte*)_Obj + 4));
         }
 
         internal static unsafe void DoCall(FilterLibNet.f.__l2.ee* _Obj, float* value)
         {
             float newValue = *value;
-            bun(*(int*)((byte*)_Obj + 4), newValue);
+            SetFloatValue(*(int*)((byte*)_Obj + 4), newValue);
         }
 
         internal static unsafe float DoCall(FilterLibNet.f.__l2.ed* _Obj)
         {
-            return buo(*(int*)((byte*)_Obj + 4));
+            return GetFloatValue(*(int*)((byte*)_Obj + 4));
         }
 
         internal static unsafe void DoCall(FilterLibNet.g.__l2.eg* _Obj, bool* value)
         {
-            bul(*(int*)((byte*)_Obj + 4), *(byte*)value != 0);
+            SetBoolValue(*(int*)((byte*)_Obj + 4), *(byte*)value != 0);
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
         internal static unsafe bool DoCall(FilterLibNet.g.__l2.ef* _Obj)
         {
-            return bum(*(int*)((byte*)_Obj + 4));
+            return GetBoolValue(*(int*)((byte*)_Obj + 4));
         }
 
         internal static void ThrowNestedModuleLoadException(Exception innerException, Exception nestedException)

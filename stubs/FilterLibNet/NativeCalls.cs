@@ -23,22 +23,22 @@ namespace FilterLibNet
             Marshal.FreeHGlobal((IntPtr)p);
         }
 
-        internal static unsafe void bzr(std.og* allocator, int proxy)
+        internal static unsafe void DeleteListProxy(std.og* allocator, int proxy)
         {
             delete((void*)proxy, (uint)sizeof(list_param_proxy));
         }
 
-        internal static unsafe void bzz(std.oi* allocator, int proxy)
+        internal static unsafe void DeleteBoolProxy(std.oi* allocator, int proxy)
         {
             delete((void*)proxy, (uint)sizeof(bool_param_proxy));
         }
 
-        internal static unsafe void cah(std.ok* allocator, int proxy)
+        internal static unsafe void DeleteFloatProxy(std.ok* allocator, int proxy)
         {
             delete((void*)proxy, (uint)sizeof(float_param_proxy));
         }
 
-        internal static unsafe void cap(std.om* allocator, int proxy)
+        internal static unsafe void DeleteIntProxy(std.om* allocator, int proxy)
         {
             delete((void*)proxy, (uint)sizeof(int_param_proxy));
         }
@@ -47,7 +47,7 @@ namespace FilterLibNet
         /// A count block holds its vtable at 0, the use count at 4 and the weak count at 8. The
         /// block is freed when both reach zero.
         /// </summary>
-        internal static unsafe void blg(uint counter)
+        internal static unsafe void ReleaseCountBlock(uint counter)
         {
             int* counts = (int*)counter;
             if (Interlocked.Decrement(ref counts[1]) == 0 && Interlocked.Decrement(ref counts[2]) == 0)
@@ -59,37 +59,37 @@ namespace FilterLibNet
         /// <summary>
         /// The member is a shared pointer, torn down in place as Module1 tears one down.
         /// </summary>
-        internal static unsafe void cve(std.wy* member)
+        internal static unsafe void DestroyMember(std.wy* member)
         {
             DeletingDestructor((std.kn*)member, 0u);
         }
 
-        internal static unsafe void cpq(int first, int last, int allocator)
+        internal static unsafe void DestroyIntProxyRange(int first, int last, int allocator)
         {
             for (; first != last; first += 4) DeletingDestructor((std.ji*)first, 0u);
         }
 
-        internal static unsafe void cpp(int first, int last, int allocator)
+        internal static unsafe void DestroyFloatProxyRange(int first, int last, int allocator)
         {
             for (; first != last; first += 4) DeletingDestructor((std.jg*)first, 0u);
         }
 
-        internal static unsafe void cpo(int first, int last, int allocator)
+        internal static unsafe void DestroyBoolProxyRange(int first, int last, int allocator)
         {
             for (; first != last; first += 4) DeletingDestructor((std.je*)first, 0u);
         }
 
-        internal static unsafe void cpn(int first, int last, int allocator)
+        internal static unsafe void DestroyListProxyRange(int first, int last, int allocator)
         {
             for (; first != last; first += 4) DeletingDestructor((std.jc*)first, 0u);
         }
 
-        internal static unsafe void cpr(int first, int last, int allocator)
+        internal static unsafe void DestroySharedPtrRange(int first, int last, int allocator)
         {
             for (; first != last; first += 8) DeletingDestructor((std.kn*)first, 0u);
         }
 
-        internal static unsafe void dsm(int dest, std.gr* value)
+        internal static unsafe void ConstructString(int dest, std.gr* value)
         {
             *(std.gr*)dest = *value;
         }
