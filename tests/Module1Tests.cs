@@ -107,8 +107,8 @@ namespace Tests
         public void ParameterClosuresSetThenGetTheProxyValue()
         {
             byte* page = LowPage();
-            var setInt = new FilterLibNet.l.__l2.ec { proxy = (int)page };
-            var getInt = new FilterLibNet.l.__l2.eb { proxy = (int)page };
+            var setInt = new FilterLibNet.int_param.__l2.setter { proxy = (int)page };
+            var getInt = new FilterLibNet.int_param.__l2.getter { proxy = (int)page };
             int i = 7;
             Module1.InvokeLambda(&setInt, &i);
             Assert.Equal(7, Module1.InvokeLambda(&getInt));
@@ -119,8 +119,8 @@ namespace Tests
             Module1.DoCall(&setInt, &i);
             Assert.Equal(9, Module1.DoCall(&getInt));
 
-            var setFloat = new FilterLibNet.f.__l2.ee { proxy = (int)(page + 8) };
-            var getFloat = new FilterLibNet.f.__l2.ed { proxy = (int)(page + 8) };
+            var setFloat = new FilterLibNet.float_param.__l2.setter { proxy = (int)(page + 8) };
+            var getFloat = new FilterLibNet.float_param.__l2.getter { proxy = (int)(page + 8) };
             float f = 1.5f;
             Module1.InvokeLambda(&setFloat, &f);
             Assert.Equal(1.5f, Module1.InvokeLambda(&getFloat));
@@ -131,8 +131,8 @@ namespace Tests
             Module1.DoCall(&setFloat, &f);
             Assert.Equal(3.5f, Module1.DoCall(&getFloat));
 
-            var setBool = new FilterLibNet.g.__l2.eg { proxy = (int)(page + 16) };
-            var getBool = new FilterLibNet.g.__l2.ef { proxy = (int)(page + 16) };
+            var setBool = new FilterLibNet.bool_param.__l2.setter { proxy = (int)(page + 16) };
+            var getBool = new FilterLibNet.bool_param.__l2.getter { proxy = (int)(page + 16) };
             bool flag = true;
             Module1.InvokeLambda(&setBool, &flag);
             Assert.True(Module1.InvokeLambda(&getBool));
@@ -143,7 +143,7 @@ namespace Tests
             Module1.DoCall(&setBool, &flag);
             Assert.True(Module1.DoCall(&getBool));
 
-            var setList = new FilterLibNet.j.__l2.ei { proxy = (int)(page + 32) };
+            var setList = new FilterLibNet.list_param.__l2.setter { proxy = (int)(page + 32) };
             byte* entry = stackalloc byte[24];
             entry[0] = 42;
             entry[23] = 43;

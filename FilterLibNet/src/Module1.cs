@@ -205,42 +205,42 @@ namespace FilterLibNet
             }
         }
 
-        internal static unsafe FilterLibNet.j.__l2.eh* AddressOf(FilterLibNet.j.__l2.eh* _Val)
+        internal static unsafe FilterLibNet.list_param.__l2.getter* AddressOf(FilterLibNet.list_param.__l2.getter* _Val)
         {
             return _Val;
         }
 
-        internal static unsafe FilterLibNet.j.__l2.ei* AddressOf(FilterLibNet.j.__l2.ei* _Val)
+        internal static unsafe FilterLibNet.list_param.__l2.setter* AddressOf(FilterLibNet.list_param.__l2.setter* _Val)
         {
             return _Val;
         }
 
-        internal static unsafe FilterLibNet.g.__l2.ef* AddressOf(FilterLibNet.g.__l2.ef* _Val)
+        internal static unsafe FilterLibNet.bool_param.__l2.getter* AddressOf(FilterLibNet.bool_param.__l2.getter* _Val)
         {
             return _Val;
         }
 
-        internal static unsafe FilterLibNet.g.__l2.eg* AddressOf(FilterLibNet.g.__l2.eg* _Val)
+        internal static unsafe FilterLibNet.bool_param.__l2.setter* AddressOf(FilterLibNet.bool_param.__l2.setter* _Val)
         {
             return _Val;
         }
 
-        internal static unsafe FilterLibNet.f.__l2.ed* AddressOf(FilterLibNet.f.__l2.ed* _Val)
+        internal static unsafe FilterLibNet.float_param.__l2.getter* AddressOf(FilterLibNet.float_param.__l2.getter* _Val)
         {
             return _Val;
         }
 
-        internal static unsafe FilterLibNet.f.__l2.ee* AddressOf(FilterLibNet.f.__l2.ee* _Val)
+        internal static unsafe FilterLibNet.float_param.__l2.setter* AddressOf(FilterLibNet.float_param.__l2.setter* _Val)
         {
             return _Val;
         }
 
-        internal static unsafe FilterLibNet.l.__l2.eb* AddressOf(FilterLibNet.l.__l2.eb* _Val)
+        internal static unsafe FilterLibNet.int_param.__l2.getter* AddressOf(FilterLibNet.int_param.__l2.getter* _Val)
         {
             return _Val;
         }
 
-        internal static unsafe FilterLibNet.l.__l2.ec* AddressOf(FilterLibNet.l.__l2.ec* _Val)
+        internal static unsafe FilterLibNet.int_param.__l2.setter* AddressOf(FilterLibNet.int_param.__l2.setter* _Val)
         {
             return _Val;
         }
@@ -565,12 +565,12 @@ namespace FilterLibNet
         /// Always true. These closures hold a fixed target, so there is no empty state to test for.
         /// </summary>
         [return: MarshalAs(UnmanagedType.U1)]
-        internal static unsafe bool IsCallable(FilterLibNet.l.__l2.ec* target, std.fe typeTag)
+        internal static unsafe bool IsCallable(FilterLibNet.int_param.__l2.setter* target, std.fe typeTag)
         {
             return true;
         }
 
-        internal static unsafe void InvokeLambda(FilterLibNet.l.__l2.ec* self, int* value)
+        internal static unsafe void InvokeLambda(FilterLibNet.int_param.__l2.setter* self, int* value)
         {
             // The captured pointer sits at offset 4 of the closure. InvokeLambda, InvokeTarget and
             // DoCall must all read the same offset.
@@ -578,12 +578,12 @@ namespace FilterLibNet
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
-        internal static unsafe bool IsCallable(FilterLibNet.l.__l2.eb* target, std.fe typeTag)
+        internal static unsafe bool IsCallable(FilterLibNet.int_param.__l2.getter* target, std.fe typeTag)
         {
             return true;
         }
 
-        internal static unsafe int InvokeLambda(FilterLibNet.l.__l2.eb* self)
+        internal static unsafe int InvokeLambda(FilterLibNet.int_param.__l2.getter* self)
         {
             return GetIntValue(*(int*)((byte*)self + 4));
         }
@@ -594,24 +594,24 @@ namespace FilterLibNet
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
-        internal static unsafe bool IsCallable(FilterLibNet.f.__l2.ee* target, std.fe typeTag)
+        internal static unsafe bool IsCallable(FilterLibNet.float_param.__l2.setter* target, std.fe typeTag)
         {
             return true;
         }
 
-        internal static unsafe void InvokeLambda(FilterLibNet.f.__l2.ee* self, float* value)
+        internal static unsafe void InvokeLambda(FilterLibNet.float_param.__l2.setter* self, float* value)
         {
             float newValue = *value;
             SetFloatValue(*(int*)((byte*)self + 4), newValue);
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
-        internal static unsafe bool IsCallable(FilterLibNet.f.__l2.ed* target, std.fe typeTag)
+        internal static unsafe bool IsCallable(FilterLibNet.float_param.__l2.getter* target, std.fe typeTag)
         {
             return true;
         }
 
-        internal static unsafe float InvokeLambda(FilterLibNet.f.__l2.ed* self)
+        internal static unsafe float InvokeLambda(FilterLibNet.float_param.__l2.getter* self)
         {
             return GetFloatValue(*(int*)((byte*)self + 4));
         }
@@ -622,25 +622,25 @@ namespace FilterLibNet
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
-        internal static unsafe bool IsCallable(FilterLibNet.g.__l2.eg* target, std.fe typeTag)
+        internal static unsafe bool IsCallable(FilterLibNet.bool_param.__l2.setter* target, std.fe typeTag)
         {
             return true;
         }
 
-        internal static unsafe void InvokeLambda(FilterLibNet.g.__l2.eg* self, bool* value)
+        internal static unsafe void InvokeLambda(FilterLibNet.bool_param.__l2.setter* self, bool* value)
         {
             // The bool is read as a raw byte, so any non-zero byte counts as true.
             SetBoolValue(*(int*)((byte*)self + 4), *(byte*)value != 0);
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
-        internal static unsafe bool IsCallable(FilterLibNet.g.__l2.ef* target, std.fe typeTag)
+        internal static unsafe bool IsCallable(FilterLibNet.bool_param.__l2.getter* target, std.fe typeTag)
         {
             return true;
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
-        internal static unsafe bool InvokeLambda(FilterLibNet.g.__l2.ef* self)
+        internal static unsafe bool InvokeLambda(FilterLibNet.bool_param.__l2.getter* self)
         {
             return GetBoolValue(*(int*)((byte*)self + 4));
         }
@@ -651,12 +651,12 @@ namespace FilterLibNet
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
-        internal static unsafe bool IsCallable(FilterLibNet.j.__l2.ei* target, std.fe typeTag)
+        internal static unsafe bool IsCallable(FilterLibNet.list_param.__l2.setter* target, std.fe typeTag)
         {
             return true;
         }
 
-        internal static unsafe void InvokeLambda(FilterLibNet.j.__l2.ei* self, std.gr* value)
+        internal static unsafe void InvokeLambda(FilterLibNet.list_param.__l2.setter* self, std.gr* value)
         {
             // Unlike the other closures, the whole closure is passed to SetListValue, not the
             // pointer at offset 4.
@@ -664,7 +664,7 @@ namespace FilterLibNet
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
-        internal static unsafe bool IsCallable(FilterLibNet.j.__l2.eh* target, std.fe typeTag)
+        internal static unsafe bool IsCallable(FilterLibNet.list_param.__l2.getter* target, std.fe typeTag)
         {
             return true;
         }
@@ -734,42 +734,42 @@ namespace FilterLibNet
             return _Arg;
         }
 
-        internal static unsafe FilterLibNet.j.__l2.eh* ForwardArg(FilterLibNet.j.__l2.eh* _Arg)
+        internal static unsafe FilterLibNet.list_param.__l2.getter* ForwardArg(FilterLibNet.list_param.__l2.getter* _Arg)
         {
             return _Arg;
         }
 
-        internal static unsafe FilterLibNet.j.__l2.ei* ForwardArg(FilterLibNet.j.__l2.ei* _Arg)
+        internal static unsafe FilterLibNet.list_param.__l2.setter* ForwardArg(FilterLibNet.list_param.__l2.setter* _Arg)
         {
             return _Arg;
         }
 
-        internal static unsafe FilterLibNet.g.__l2.ef* ForwardArg(FilterLibNet.g.__l2.ef* _Arg)
+        internal static unsafe FilterLibNet.bool_param.__l2.getter* ForwardArg(FilterLibNet.bool_param.__l2.getter* _Arg)
         {
             return _Arg;
         }
 
-        internal static unsafe FilterLibNet.g.__l2.eg* ForwardArg(FilterLibNet.g.__l2.eg* _Arg)
+        internal static unsafe FilterLibNet.bool_param.__l2.setter* ForwardArg(FilterLibNet.bool_param.__l2.setter* _Arg)
         {
             return _Arg;
         }
 
-        internal static unsafe FilterLibNet.f.__l2.ed* ForwardArg(FilterLibNet.f.__l2.ed* _Arg)
+        internal static unsafe FilterLibNet.float_param.__l2.getter* ForwardArg(FilterLibNet.float_param.__l2.getter* _Arg)
         {
             return _Arg;
         }
 
-        internal static unsafe FilterLibNet.f.__l2.ee* ForwardArg(FilterLibNet.f.__l2.ee* _Arg)
+        internal static unsafe FilterLibNet.float_param.__l2.setter* ForwardArg(FilterLibNet.float_param.__l2.setter* _Arg)
         {
             return _Arg;
         }
 
-        internal static unsafe FilterLibNet.l.__l2.eb* ForwardArg(FilterLibNet.l.__l2.eb* _Arg)
+        internal static unsafe FilterLibNet.int_param.__l2.getter* ForwardArg(FilterLibNet.int_param.__l2.getter* _Arg)
         {
             return _Arg;
         }
 
-        internal static unsafe FilterLibNet.l.__l2.ec* ForwardArg(FilterLibNet.l.__l2.ec* _Arg)
+        internal static unsafe FilterLibNet.int_param.__l2.setter* ForwardArg(FilterLibNet.int_param.__l2.setter* _Arg)
         {
             return _Arg;
         }
@@ -788,79 +788,79 @@ namespace FilterLibNet
             return (void*)self;
         }
 
-        internal static unsafe FilterLibNet.l.__l2.ec* MoveArg(FilterLibNet.l.__l2.ec* _Arg)
+        internal static unsafe FilterLibNet.int_param.__l2.setter* MoveArg(FilterLibNet.int_param.__l2.setter* _Arg)
         {
             return _Arg;
         }
 
-        internal static unsafe void InvokeTarget(FilterLibNet.l.__l2.ec* _Obj, int* value)
+        internal static unsafe void InvokeTarget(FilterLibNet.int_param.__l2.setter* _Obj, int* value)
         {
             SetIntValue(*(int*)((byte*)_Obj + 4), *value);
         }
 
-        internal static unsafe FilterLibNet.l.__l2.eb* MoveArg(FilterLibNet.l.__l2.eb* _Arg)
+        internal static unsafe FilterLibNet.int_param.__l2.getter* MoveArg(FilterLibNet.int_param.__l2.getter* _Arg)
         {
             return _Arg;
         }
 
-        internal static unsafe int InvokeTarget(FilterLibNet.l.__l2.eb* _Obj)
+        internal static unsafe int InvokeTarget(FilterLibNet.int_param.__l2.getter* _Obj)
         {
             return GetIntValue(*(int*)((byte*)_Obj + 4));
         }
 
-        internal static unsafe FilterLibNet.f.__l2.ee* MoveArg(FilterLibNet.f.__l2.ee* _Arg)
+        internal static unsafe FilterLibNet.float_param.__l2.setter* MoveArg(FilterLibNet.float_param.__l2.setter* _Arg)
         {
             return _Arg;
         }
 
-        internal static unsafe void InvokeTarget(FilterLibNet.f.__l2.ee* _Obj, float* value)
+        internal static unsafe void InvokeTarget(FilterLibNet.float_param.__l2.setter* _Obj, float* value)
         {
             float newValue = *value;
             SetFloatValue(*(int*)((byte*)_Obj + 4), newValue);
         }
 
-        internal static unsafe FilterLibNet.f.__l2.ed* MoveArg(FilterLibNet.f.__l2.ed* _Arg)
+        internal static unsafe FilterLibNet.float_param.__l2.getter* MoveArg(FilterLibNet.float_param.__l2.getter* _Arg)
         {
             return _Arg;
         }
 
-        internal static unsafe float InvokeTarget(FilterLibNet.f.__l2.ed* _Obj)
+        internal static unsafe float InvokeTarget(FilterLibNet.float_param.__l2.getter* _Obj)
         {
             return GetFloatValue(*(int*)((byte*)_Obj + 4));
         }
 
-        internal static unsafe FilterLibNet.g.__l2.eg* MoveArg(FilterLibNet.g.__l2.eg* _Arg)
+        internal static unsafe FilterLibNet.bool_param.__l2.setter* MoveArg(FilterLibNet.bool_param.__l2.setter* _Arg)
         {
             return _Arg;
         }
 
-        internal static unsafe void InvokeTarget(FilterLibNet.g.__l2.eg* _Obj, bool* value)
+        internal static unsafe void InvokeTarget(FilterLibNet.bool_param.__l2.setter* _Obj, bool* value)
         {
             SetBoolValue(*(int*)((byte*)_Obj + 4), *(byte*)value != 0);
         }
 
-        internal static unsafe FilterLibNet.g.__l2.ef* MoveArg(FilterLibNet.g.__l2.ef* _Arg)
+        internal static unsafe FilterLibNet.bool_param.__l2.getter* MoveArg(FilterLibNet.bool_param.__l2.getter* _Arg)
         {
             return _Arg;
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
-        internal static unsafe bool InvokeTarget(FilterLibNet.g.__l2.ef* _Obj)
+        internal static unsafe bool InvokeTarget(FilterLibNet.bool_param.__l2.getter* _Obj)
         {
             return GetBoolValue(*(int*)((byte*)_Obj + 4));
         }
 
-        internal static unsafe FilterLibNet.j.__l2.ei* MoveArg(FilterLibNet.j.__l2.ei* _Arg)
+        internal static unsafe FilterLibNet.list_param.__l2.setter* MoveArg(FilterLibNet.list_param.__l2.setter* _Arg)
         {
             return _Arg;
         }
 
-        internal static unsafe void InvokeTarget(FilterLibNet.j.__l2.ei* _Obj, std.gr* value)
+        internal static unsafe void InvokeTarget(FilterLibNet.list_param.__l2.setter* _Obj, std.gr* value)
         {
             SetListValue(_Obj, value);
         }
 
-        internal static unsafe FilterLibNet.j.__l2.eh* MoveArg(FilterLibNet.j.__l2.eh* _Arg)
+        internal static unsafe FilterLibNet.list_param.__l2.getter* MoveArg(FilterLibNet.list_param.__l2.getter* _Arg)
         {
             return _Arg;
         }
@@ -879,34 +879,34 @@ namespace FilterLibNet
             return _Arg;
         }
 
-        internal static unsafe void DoCall(FilterLibNet.l.__l2.ec* _Obj, int* value)
+        internal static unsafe void DoCall(FilterLibNet.int_param.__l2.setter* _Obj, int* value)
         {
             SetIntValue(*(int*)((byte*)_Obj + 4), *value);
         }
 
-        internal static unsafe int DoCall(FilterLibNet.l.__l2.eb* _Obj)
+        internal static unsafe int DoCall(FilterLibNet.int_param.__l2.getter* _Obj)
         {
             return GetIntValue(*(int*)((byte*)_Obj + 4));
         }
 
-        internal static unsafe void DoCall(FilterLibNet.f.__l2.ee* _Obj, float* value)
+        internal static unsafe void DoCall(FilterLibNet.float_param.__l2.setter* _Obj, float* value)
         {
             float newValue = *value;
             SetFloatValue(*(int*)((byte*)_Obj + 4), newValue);
         }
 
-        internal static unsafe float DoCall(FilterLibNet.f.__l2.ed* _Obj)
+        internal static unsafe float DoCall(FilterLibNet.float_param.__l2.getter* _Obj)
         {
             return GetFloatValue(*(int*)((byte*)_Obj + 4));
         }
 
-        internal static unsafe void DoCall(FilterLibNet.g.__l2.eg* _Obj, bool* value)
+        internal static unsafe void DoCall(FilterLibNet.bool_param.__l2.setter* _Obj, bool* value)
         {
             SetBoolValue(*(int*)((byte*)_Obj + 4), *(byte*)value != 0);
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
-        internal static unsafe bool DoCall(FilterLibNet.g.__l2.ef* _Obj)
+        internal static unsafe bool DoCall(FilterLibNet.bool_param.__l2.getter* _Obj)
         {
             return GetBoolValue(*(int*)((byte*)_Obj + 4));
         }

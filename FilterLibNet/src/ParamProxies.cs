@@ -38,40 +38,40 @@ namespace FilterLibNet
     }
 }
 
-namespace FilterLibNet.f.__l2
+namespace FilterLibNet.float_param.__l2
 {
     [StructLayout(LayoutKind.Explicit, Size = 8)]
-    internal struct ed { [FieldOffset(4)] internal int proxy; }
+    internal struct getter { [FieldOffset(4)] internal int proxy; }
 
     [StructLayout(LayoutKind.Explicit, Size = 8)]
-    internal struct ee { [FieldOffset(4)] internal int proxy; }
+    internal struct setter { [FieldOffset(4)] internal int proxy; }
 }
 
-namespace FilterLibNet.g.__l2
+namespace FilterLibNet.bool_param.__l2
 {
     [StructLayout(LayoutKind.Explicit, Size = 8)]
-    internal struct ef { [FieldOffset(4)] internal int proxy; }
+    internal struct getter { [FieldOffset(4)] internal int proxy; }
 
     [StructLayout(LayoutKind.Explicit, Size = 8)]
-    internal struct eg { [FieldOffset(4)] internal int proxy; }
+    internal struct setter { [FieldOffset(4)] internal int proxy; }
 }
 
-namespace FilterLibNet.j.__l2
+namespace FilterLibNet.list_param.__l2
 {
     [StructLayout(LayoutKind.Explicit, Size = 8)]
-    internal struct eh { [FieldOffset(4)] internal int proxy; }
+    internal struct getter { [FieldOffset(4)] internal int proxy; }
 
     [StructLayout(LayoutKind.Explicit, Size = 8)]
-    internal struct ei { [FieldOffset(4)] internal int proxy; }
+    internal struct setter { [FieldOffset(4)] internal int proxy; }
 }
 
-namespace FilterLibNet.l.__l2
+namespace FilterLibNet.int_param.__l2
 {
     [StructLayout(LayoutKind.Explicit, Size = 8)]
-    internal struct eb { [FieldOffset(4)] internal int proxy; }
+    internal struct getter { [FieldOffset(4)] internal int proxy; }
 
     [StructLayout(LayoutKind.Explicit, Size = 8)]
-    internal struct ec { [FieldOffset(4)] internal int proxy; }
+    internal struct setter { [FieldOffset(4)] internal int proxy; }
 }
 
 namespace FilterLibNet.m.__l2
