@@ -61,13 +61,13 @@ namespace Tests
         public void BackoutGuardCoversEmplacedStringsUntilReleased()
         {
             byte* page = LowPage();
-            std.yn guard;
-            std.gr* dest = (std.gr*)page;
+            std._Uninitialized_backout_basic_string guard;
+            std.basic_string* dest = (std.basic_string*)page;
             Module1.InitBackout(&guard, dest, null);
             byte* value = stackalloc byte[24];
             for (int i = 0; i < 24; i++) value[i] = (byte)(i + 1);
 
-            Module1.EmplaceBack(&guard, (std.gr*)value);
+            Module1.EmplaceBack(&guard, (std.basic_string*)value);
             Assert.Equal((int)dest, *(int*)&guard);
             Assert.Equal((int)dest + 24, *((int*)&guard + 1));
             for (int i = 0; i < 24; i++) Assert.Equal(value[i], page[i]);
@@ -86,7 +86,7 @@ namespace Tests
             block[2] = 1;
             int* slot = (int*)(page + 16);
             slot[1] = (int)block;
-            Assert.True(Module1.DeletingDestructor((std.kn*)slot, 0u) == slot);
+            Assert.True(Module1.DeletingDestructor((std.shared_ptr*)slot, 0u) == slot);
             Assert.Equal(1, block[1]);
 
             // An empty slot skips the release; bit 0 frees the object, so its block is handed out again.
@@ -96,7 +96,7 @@ namespace Tests
             {
                 self = Marshal.AllocHGlobal(8);
                 *(long*)self = 0;
-                Module1.DeletingDestructor((std.kn*)self, 1u);
+                Module1.DeletingDestructor((std.shared_ptr*)self, 1u);
                 next = Marshal.AllocHGlobal(8);
                 Marshal.FreeHGlobal(next);
             }
@@ -147,11 +147,11 @@ namespace Tests
             byte* entry = stackalloc byte[24];
             entry[0] = 42;
             entry[23] = 43;
-            Module1.InvokeLambda(&setList, (std.gr*)entry);
+            Module1.InvokeLambda(&setList, (std.basic_string*)entry);
             Assert.Equal(42, page[32]);
             Assert.Equal(43, page[55]);
             entry[0] = 44;
-            Module1.InvokeTarget(&setList, (std.gr*)entry);
+            Module1.InvokeTarget(&setList, (std.basic_string*)entry);
             Assert.Equal(44, page[32]);
         }
 

@@ -36,7 +36,7 @@ namespace FilterLibNet
             return ((bool_param_proxy*)proxy)->value;
         }
 
-        internal static unsafe void SetListValue(FilterLibNet.list_param.__l2.setter* closure, std.gr* value)
+        internal static unsafe void SetListValue(FilterLibNet.list_param.__l2.setter* closure, std.basic_string* value)
         {
             ((list_param_proxy*)closure->proxy)->value = *value;
         }

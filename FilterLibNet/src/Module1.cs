@@ -17,23 +17,23 @@ namespace FilterLibNet
         /// Pointers in this file are stored and read as 32-bit ints. Every offset and size here
         /// therefore assumes 4-byte pointers.
         /// </summary>
-        internal static unsafe void SeekIterator(std.jc** _It, std.jc* _UIt)
+        internal static unsafe void SeekIterator(std.unique_ptr_list_param_proxy** _It, std.unique_ptr_list_param_proxy* _UIt)
         {
             *(int*)_It = (int)_UIt;
         }
 
-        internal static unsafe std.rf* InitPointerPair(std.rf* self, std._One_then_variadic_args_t tag, std.og* _Val1, FilterLibNet.list_param_proxy** value)
+        internal static unsafe std._Compressed_pair_list_param_proxy* InitPointerPair(std._Compressed_pair_list_param_proxy* self, std._One_then_variadic_args_t tag, std.default_delete_list_param_proxy* _Val1, FilterLibNet.list_param_proxy** value)
         {
             *(int*)self = *(int*)value;
             return self;
         }
 
-        internal static unsafe std.je* ToRawPointer(std.je* _Ptr)
+        internal static unsafe std.unique_ptr_bool_param_proxy* ToRawPointer(std.unique_ptr_bool_param_proxy* _Ptr)
         {
             return _Ptr;
         }
 
-        internal static unsafe int IteratorDistance(std.je** _First, std.je** _Last, std.random_access_iterator_tag category)
+        internal static unsafe int IteratorDistance(std.unique_ptr_bool_param_proxy** _First, std.unique_ptr_bool_param_proxy** _Last, std.random_access_iterator_tag category)
         {
             // The byte difference between the two stored pointers is shifted right by 2, giving a
             // count of 4-byte elements. Subtraction binds tighter than the shift, so this is (last
@@ -43,69 +43,69 @@ namespace FilterLibNet
             return *(int*)_Last - *(int*)_First >> 2;
         }
 
-        internal static unsafe std.je* RewrapIterator(std.je* _Src, int offset)
+        internal static unsafe std.unique_ptr_bool_param_proxy* RewrapIterator(std.unique_ptr_bool_param_proxy* _Src, int offset)
         {
             return _Src;
         }
 
-        internal static unsafe void SeekIterator(std.je** _It, std.je* _UIt)
+        internal static unsafe void SeekIterator(std.unique_ptr_bool_param_proxy** _It, std.unique_ptr_bool_param_proxy* _UIt)
         {
             *(int*)_It = (int)_UIt;
         }
 
-        internal static unsafe std.rg* InitPointerPair(std.rg* self, std._One_then_variadic_args_t tag, std.oi* _Val1, FilterLibNet.bool_param_proxy** value)
+        internal static unsafe std._Compressed_pair_bool_param_proxy* InitPointerPair(std._Compressed_pair_bool_param_proxy* self, std._One_then_variadic_args_t tag, std.default_delete_bool_param_proxy* _Val1, FilterLibNet.bool_param_proxy** value)
         {
             *(int*)self = *(int*)value;
             return self;
         }
 
-        internal static unsafe std.jg* ToRawPointer(std.jg* _Ptr)
+        internal static unsafe std.unique_ptr_float_param_proxy* ToRawPointer(std.unique_ptr_float_param_proxy* _Ptr)
         {
             return _Ptr;
         }
 
-        internal static unsafe int IteratorDistance(std.jg** _First, std.jg** _Last, std.random_access_iterator_tag category)
+        internal static unsafe int IteratorDistance(std.unique_ptr_float_param_proxy** _First, std.unique_ptr_float_param_proxy** _Last, std.random_access_iterator_tag category)
         {
             return *(int*)_Last - *(int*)_First >> 2;
         }
 
-        internal static unsafe std.jg* RewrapIterator(std.jg* _Src, int offset)
+        internal static unsafe std.unique_ptr_float_param_proxy* RewrapIterator(std.unique_ptr_float_param_proxy* _Src, int offset)
         {
             return _Src;
         }
 
-        internal static unsafe void SeekIterator(std.jg** _It, std.jg* _UIt)
+        internal static unsafe void SeekIterator(std.unique_ptr_float_param_proxy** _It, std.unique_ptr_float_param_proxy* _UIt)
         {
             *(int*)_It = (int)_UIt;
         }
 
-        internal static unsafe std.rh* InitPointerPair(std.rh* self, std._One_then_variadic_args_t tag, std.ok* _Val1, FilterLibNet.float_param_proxy** value)
+        internal static unsafe std._Compressed_pair_float_param_proxy* InitPointerPair(std._Compressed_pair_float_param_proxy* self, std._One_then_variadic_args_t tag, std.default_delete_float_param_proxy* _Val1, FilterLibNet.float_param_proxy** value)
         {
             *(int*)self = *(int*)value;
             return self;
         }
 
-        internal static unsafe std.ji* ToRawPointer(std.ji* _Ptr)
+        internal static unsafe std.unique_ptr_int_param_proxy* ToRawPointer(std.unique_ptr_int_param_proxy* _Ptr)
         {
             return _Ptr;
         }
 
-        internal static unsafe int IteratorDistance(std.ji** _First, std.ji** _Last, std.random_access_iterator_tag category)
+        internal static unsafe int IteratorDistance(std.unique_ptr_int_param_proxy** _First, std.unique_ptr_int_param_proxy** _Last, std.random_access_iterator_tag category)
         {
             return *(int*)_Last - *(int*)_First >> 2;
         }
 
-        internal static unsafe std.ji* RewrapIterator(std.ji* _Src, int offset)
+        internal static unsafe std.unique_ptr_int_param_proxy* RewrapIterator(std.unique_ptr_int_param_proxy* _Src, int offset)
         {
             return _Src;
         }
 
-        internal static unsafe void SeekIterator(std.ji** _It, std.ji* _UIt)
+        internal static unsafe void SeekIterator(std.unique_ptr_int_param_proxy** _It, std.unique_ptr_int_param_proxy* _UIt)
         {
             *(int*)_It = (int)_UIt;
         }
 
-        internal static unsafe std.ri* InitPointerPair(std.ri* self, std._One_then_variadic_args_t tag, std.om* _Val1, FilterLibNet.int_param_proxy** value)
+        internal static unsafe std._Compressed_pair_int_param_proxy* InitPointerPair(std._Compressed_pair_int_param_proxy* self, std._One_then_variadic_args_t tag, std.default_delete_int_param_proxy* _Val1, FilterLibNet.int_param_proxy** value)
         {
             *(int*)self = *(int*)value;
             return self;
@@ -135,7 +135,7 @@ namespace FilterLibNet
             return self;
         }
 
-        internal static unsafe brarerix.filter.@base.image_type* UninitializedMove(brarerix.filter.@base.image_type* _First, brarerix.filter.@base.image_type* _Last, brarerix.filter.@base.image_type* _Dest, std.oe* allocator, std._Really_trivial_ptr_iterator_tag category, std.ek trivial)
+        internal static unsafe brarerix.filter.@base.image_type* UninitializedMove(brarerix.filter.@base.image_type* _First, brarerix.filter.@base.image_type* _Last, brarerix.filter.@base.image_type* _Dest, std.allocator_image_type* allocator, std._Really_trivial_ptr_iterator_tag category, std.true_type trivial)
         {
             // The range is copied as raw bytes, which is only correct for types that need no
             // per-element construction. Precondition: _Last must not precede _First. A negative
@@ -174,7 +174,7 @@ namespace FilterLibNet
             return self;
         }
 
-        internal static unsafe float* UninitializedMove(float* _First, float* _Last, float* _Dest, std.ob* allocator, std._Really_trivial_ptr_iterator_tag category, std.ek trivial)
+        internal static unsafe float* UninitializedMove(float* _First, float* _Last, float* _Dest, std.allocator_float* allocator, std._Really_trivial_ptr_iterator_tag category, std.true_type trivial)
         {
             uint byteCount = (uint)(int)((byte*)_Last - (byte*)_First);
             memmove((void*)_Dest, (void*)_First, byteCount);
@@ -191,7 +191,7 @@ namespace FilterLibNet
             return _Arg;
         }
 
-        internal static unsafe void DestroyRange(brarerix.filter.filter_factory* _First, brarerix.filter.filter_factory* _Last, std.xd* _Al, std.fe trait)
+        internal static unsafe void DestroyRange(brarerix.filter.filter_factory* _First, brarerix.filter.filter_factory* _Last, std.allocator_filter_factory* _Al, std.false_type trait)
         {
             // Walks the half-open range [_First, _Last) with a fixed stride of 56 bytes. This
             // matches the size freed in the filter_factory DeletingDestructor. Only the member at
@@ -289,14 +289,14 @@ namespace FilterLibNet
             return self;
         }
 
-        internal static unsafe void* DeletingDestructor(std.jc* self, uint flags)
+        internal static unsafe void* DeletingDestructor(std.unique_ptr_list_param_proxy* self, uint flags)
         {
             // The first 4 bytes hold a pointer. Zero means nothing was allocated, so
             // DeleteListProxy is skipped.
             int pointer = *(int*)self;
             if (pointer != 0)
             {
-                DeleteListProxy((std.og*)self, pointer);
+                DeleteListProxy((std.default_delete_list_param_proxy*)self, pointer);
             }
 
             // Bit 0 of flags asks for the 4-byte object itself to be freed. Without it, only the
@@ -310,12 +310,12 @@ namespace FilterLibNet
             return (void*)self;
         }
 
-        internal static unsafe void* DeletingDestructor(std.je* self, uint flags)
+        internal static unsafe void* DeletingDestructor(std.unique_ptr_bool_param_proxy* self, uint flags)
         {
             int pointer = *(int*)self;
             if (pointer != 0)
             {
-                DeleteBoolProxy((std.oi*)self, pointer);
+                DeleteBoolProxy((std.default_delete_bool_param_proxy*)self, pointer);
             }
 
             if ((flags & 1u) != 0u)
@@ -326,12 +326,12 @@ namespace FilterLibNet
             return (void*)self;
         }
 
-        internal static unsafe void* DeletingDestructor(std.jg* self, uint flags)
+        internal static unsafe void* DeletingDestructor(std.unique_ptr_float_param_proxy* self, uint flags)
         {
             int pointer = *(int*)self;
             if (pointer != 0)
             {
-                DeleteFloatProxy((std.ok*)self, pointer);
+                DeleteFloatProxy((std.default_delete_float_param_proxy*)self, pointer);
             }
 
             if ((flags & 1u) != 0u)
@@ -342,12 +342,12 @@ namespace FilterLibNet
             return (void*)self;
         }
 
-        internal static unsafe void* DeletingDestructor(std.ji* self, uint flags)
+        internal static unsafe void* DeletingDestructor(std.unique_ptr_int_param_proxy* self, uint flags)
         {
             int pointer = *(int*)self;
             if (pointer != 0)
             {
-                DeleteIntProxy((std.om*)self, pointer);
+                DeleteIntProxy((std.default_delete_int_param_proxy*)self, pointer);
             }
 
             if ((flags & 1u) != 0u)
@@ -358,7 +358,7 @@ namespace FilterLibNet
             return (void*)self;
         }
 
-        internal static unsafe void* DeletingDestructor(std.kn* self, uint flags)
+        internal static unsafe void* DeletingDestructor(std.shared_ptr* self, uint flags)
         {
             // The value at offset 4 is passed to ReleaseCountBlock only when non-zero. With bit 0
             // of flags set, the whole 8-byte object is freed.
@@ -416,7 +416,7 @@ namespace FilterLibNet
             return self;
         }
 
-        internal static unsafe std.ji* ReleaseBackout(std.yj* self)
+        internal static unsafe std.unique_ptr_int_param_proxy* ReleaseBackout(std._Uninitialized_backout_unique_ptr_int_param_proxy* self)
         {
             // Copies the end (offset 4) into the start (offset 0), so the guarded range becomes
             // empty. A later DestroyBackout then destroys nothing. Call this once every element is
@@ -424,10 +424,10 @@ namespace FilterLibNet
             // end, one past the last built element.
             int last = *(int*)((byte*)self + 4);
             *(int*)self = last;
-            return (std.ji*)last;
+            return (std.unique_ptr_int_param_proxy*)last;
         }
 
-        internal static unsafe void DestroyBackout(std.yj* self)
+        internal static unsafe void DestroyBackout(std._Uninitialized_backout_unique_ptr_int_param_proxy* self)
         {
             // Passes start, end and allocator to DestroyIntProxyRange. The range is non-empty only
             // if ReleaseBackout was not called.
@@ -439,7 +439,7 @@ namespace FilterLibNet
         /// the last, and offset 8 for the allocator. Both ends start at _Dest, so the guarded range
         /// is empty until the caller advances the end.
         /// </summary>
-        internal static unsafe std.yj* InitBackout(std.yj* self, std.ji* _Dest, std.ow* _Al_)
+        internal static unsafe std._Uninitialized_backout_unique_ptr_int_param_proxy* InitBackout(std._Uninitialized_backout_unique_ptr_int_param_proxy* self, std.unique_ptr_int_param_proxy* _Dest, std.allocator_unique_ptr_int_param_proxy* _Al_)
         {
             *(int*)self = (int)_Dest;
             *(int*)((byte*)self + 4) = (int)_Dest;
@@ -447,19 +447,19 @@ namespace FilterLibNet
             return self;
         }
 
-        internal static unsafe std.jg* ReleaseBackout(std.yk* self)
+        internal static unsafe std.unique_ptr_float_param_proxy* ReleaseBackout(std._Uninitialized_backout_unique_ptr_float_param_proxy* self)
         {
             int last = *(int*)((byte*)self + 4);
             *(int*)self = last;
-            return (std.jg*)last;
+            return (std.unique_ptr_float_param_proxy*)last;
         }
 
-        internal static unsafe void DestroyBackout(std.yk* self)
+        internal static unsafe void DestroyBackout(std._Uninitialized_backout_unique_ptr_float_param_proxy* self)
         {
             DestroyFloatProxyRange(*(int*)self, *(int*)((byte*)self + 4), *(int*)((byte*)self + 8));
         }
 
-        internal static unsafe std.yk* InitBackout(std.yk* self, std.jg* _Dest, std.ou* _Al_)
+        internal static unsafe std._Uninitialized_backout_unique_ptr_float_param_proxy* InitBackout(std._Uninitialized_backout_unique_ptr_float_param_proxy* self, std.unique_ptr_float_param_proxy* _Dest, std.allocator_unique_ptr_float_param_proxy* _Al_)
         {
             *(int*)self = (int)_Dest;
             *(int*)((byte*)self + 4) = (int)_Dest;
@@ -467,19 +467,19 @@ namespace FilterLibNet
             return self;
         }
 
-        internal static unsafe std.je* ReleaseBackout(std.yl* self)
+        internal static unsafe std.unique_ptr_bool_param_proxy* ReleaseBackout(std._Uninitialized_backout_unique_ptr_bool_param_proxy* self)
         {
             int last = *(int*)((byte*)self + 4);
             *(int*)self = last;
-            return (std.je*)last;
+            return (std.unique_ptr_bool_param_proxy*)last;
         }
 
-        internal static unsafe void DestroyBackout(std.yl* self)
+        internal static unsafe void DestroyBackout(std._Uninitialized_backout_unique_ptr_bool_param_proxy* self)
         {
             DestroyBoolProxyRange(*(int*)self, *(int*)((byte*)self + 4), *(int*)((byte*)self + 8));
         }
 
-        internal static unsafe std.yl* InitBackout(std.yl* self, std.je* _Dest, std.os* _Al_)
+        internal static unsafe std._Uninitialized_backout_unique_ptr_bool_param_proxy* InitBackout(std._Uninitialized_backout_unique_ptr_bool_param_proxy* self, std.unique_ptr_bool_param_proxy* _Dest, std.allocator_unique_ptr_bool_param_proxy* _Al_)
         {
             *(int*)self = (int)_Dest;
             *(int*)((byte*)self + 4) = (int)_Dest;
@@ -487,19 +487,19 @@ namespace FilterLibNet
             return self;
         }
 
-        internal static unsafe std.jc* ReleaseBackout(std.ym* self)
+        internal static unsafe std.unique_ptr_list_param_proxy* ReleaseBackout(std._Uninitialized_backout_unique_ptr_list_param_proxy* self)
         {
             int last = *(int*)((byte*)self + 4);
             *(int*)self = last;
-            return (std.jc*)last;
+            return (std.unique_ptr_list_param_proxy*)last;
         }
 
-        internal static unsafe void DestroyBackout(std.ym* self)
+        internal static unsafe void DestroyBackout(std._Uninitialized_backout_unique_ptr_list_param_proxy* self)
         {
             DestroyListProxyRange(*(int*)self, *(int*)((byte*)self + 4), *(int*)((byte*)self + 8));
         }
 
-        internal static unsafe std.ym* InitBackout(std.ym* self, std.jc* _Dest, std.op* _Al_)
+        internal static unsafe std._Uninitialized_backout_unique_ptr_list_param_proxy* InitBackout(std._Uninitialized_backout_unique_ptr_list_param_proxy* self, std.unique_ptr_list_param_proxy* _Dest, std.allocator_unique_ptr_list_param_proxy* _Al_)
         {
             *(int*)self = (int)_Dest;
             *(int*)((byte*)self + 4) = (int)_Dest;
@@ -507,14 +507,14 @@ namespace FilterLibNet
             return self;
         }
 
-        internal static unsafe std.gr* ReleaseBackout(std.yn* self)
+        internal static unsafe std.basic_string* ReleaseBackout(std._Uninitialized_backout_basic_string* self)
         {
             int last = *(int*)((byte*)self + 4);
             *(int*)self = last;
-            return (std.gr*)last;
+            return (std.basic_string*)last;
         }
 
-        internal static unsafe std.yn* InitBackout(std.yn* self, std.gr* _Dest, std.qs* _Al_)
+        internal static unsafe std._Uninitialized_backout_basic_string* InitBackout(std._Uninitialized_backout_basic_string* self, std.basic_string* _Dest, std.allocator_basic_string* _Al_)
         {
             *(int*)self = (int)_Dest;
             *(int*)((byte*)self + 4) = (int)_Dest;
@@ -522,19 +522,19 @@ namespace FilterLibNet
             return self;
         }
 
-        internal static unsafe std.kn* ReleaseBackout(std.yo* self)
+        internal static unsafe std.shared_ptr* ReleaseBackout(std._Uninitialized_backout_shared_ptr* self)
         {
             int last = *(int*)((byte*)self + 4);
             *(int*)self = last;
-            return (std.kn*)last;
+            return (std.shared_ptr*)last;
         }
 
-        internal static unsafe void DestroyBackout(std.yo* self)
+        internal static unsafe void DestroyBackout(std._Uninitialized_backout_shared_ptr* self)
         {
             DestroySharedPtrRange(*(int*)self, *(int*)((byte*)self + 4), *(int*)((byte*)self + 8));
         }
 
-        internal static unsafe std.yo* InitBackout(std.yo* self, std.kn* _Dest, std.qn* _Al_)
+        internal static unsafe std._Uninitialized_backout_shared_ptr* InitBackout(std._Uninitialized_backout_shared_ptr* self, std.shared_ptr* _Dest, std.allocator_shared_ptr* _Al_)
         {
             *(int*)self = (int)_Dest;
             *(int*)((byte*)self + 4) = (int)_Dest;
@@ -546,13 +546,13 @@ namespace FilterLibNet
         /// Offset 0 holds the object pointer and offset 4 holds the reference-count block. Both are
         /// overwritten without touching the counts of the old values.
         /// </summary>
-        internal static unsafe void SetPointers(std.qu* self, brarerix.filter.@base.buffer_handle* _Other_ptr, std._Ref_count_base* _Other_rep)
+        internal static unsafe void SetPointers(std._Ptr_base_buffer_handle* self, brarerix.filter.@base.buffer_handle* _Other_ptr, std._Ref_count_base* _Other_rep)
         {
             *(int*)self = (int)_Other_ptr;
             *(int*)((byte*)self + 4) = (int)_Other_rep;
         }
 
-        internal static unsafe void EnableSharedFromThis(std.mi* _This, brarerix.filter.@base.buffer_handle* _Ptr)
+        internal static unsafe void EnableSharedFromThis(std.shared_ptr_buffer_handle* _This, brarerix.filter.@base.buffer_handle* _Ptr)
         {
         }
 
@@ -565,7 +565,7 @@ namespace FilterLibNet
         /// Always true. These closures hold a fixed target, so there is no empty state to test for.
         /// </summary>
         [return: MarshalAs(UnmanagedType.U1)]
-        internal static unsafe bool IsCallable(FilterLibNet.int_param.__l2.setter* target, std.fe typeTag)
+        internal static unsafe bool IsCallable(FilterLibNet.int_param.__l2.setter* target, std.false_type typeTag)
         {
             return true;
         }
@@ -578,7 +578,7 @@ namespace FilterLibNet
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
-        internal static unsafe bool IsCallable(FilterLibNet.int_param.__l2.getter* target, std.fe typeTag)
+        internal static unsafe bool IsCallable(FilterLibNet.int_param.__l2.getter* target, std.false_type typeTag)
         {
             return true;
         }
@@ -594,7 +594,7 @@ namespace FilterLibNet
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
-        internal static unsafe bool IsCallable(FilterLibNet.float_param.__l2.setter* target, std.fe typeTag)
+        internal static unsafe bool IsCallable(FilterLibNet.float_param.__l2.setter* target, std.false_type typeTag)
         {
             return true;
         }
@@ -606,7 +606,7 @@ namespace FilterLibNet
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
-        internal static unsafe bool IsCallable(FilterLibNet.float_param.__l2.getter* target, std.fe typeTag)
+        internal static unsafe bool IsCallable(FilterLibNet.float_param.__l2.getter* target, std.false_type typeTag)
         {
             return true;
         }
@@ -622,7 +622,7 @@ namespace FilterLibNet
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
-        internal static unsafe bool IsCallable(FilterLibNet.bool_param.__l2.setter* target, std.fe typeTag)
+        internal static unsafe bool IsCallable(FilterLibNet.bool_param.__l2.setter* target, std.false_type typeTag)
         {
             return true;
         }
@@ -634,7 +634,7 @@ namespace FilterLibNet
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
-        internal static unsafe bool IsCallable(FilterLibNet.bool_param.__l2.getter* target, std.fe typeTag)
+        internal static unsafe bool IsCallable(FilterLibNet.bool_param.__l2.getter* target, std.false_type typeTag)
         {
             return true;
         }
@@ -651,12 +651,12 @@ namespace FilterLibNet
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
-        internal static unsafe bool IsCallable(FilterLibNet.list_param.__l2.setter* target, std.fe typeTag)
+        internal static unsafe bool IsCallable(FilterLibNet.list_param.__l2.setter* target, std.false_type typeTag)
         {
             return true;
         }
 
-        internal static unsafe void InvokeLambda(FilterLibNet.list_param.__l2.setter* self, std.gr* value)
+        internal static unsafe void InvokeLambda(FilterLibNet.list_param.__l2.setter* self, std.basic_string* value)
         {
             // Unlike the other closures, the whole closure is passed to SetListValue, not the
             // pointer at offset 4.
@@ -664,16 +664,16 @@ namespace FilterLibNet
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
-        internal static unsafe bool IsCallable(FilterLibNet.list_param.__l2.getter* target, std.fe typeTag)
+        internal static unsafe bool IsCallable(FilterLibNet.list_param.__l2.getter* target, std.false_type typeTag)
         {
             return true;
         }
 
-        internal static unsafe void SetSharedFromThis(std.ja* owner, FilterLibNet.NativeFilterKernelCPU* kernel, std.fe typeTag)
+        internal static unsafe void SetSharedFromThis(std.shared_ptr_NativeFilterKernelCPU* owner, FilterLibNet.NativeFilterKernelCPU* kernel, std.false_type typeTag)
         {
         }
 
-        internal static unsafe void SetSharedFromThis(std.iz* owner, FilterLibNet.NativeFilterKernelD3D11* kernel, std.fe typeTag)
+        internal static unsafe void SetSharedFromThis(std.shared_ptr_NativeFilterKernelD3D11* owner, FilterLibNet.NativeFilterKernelD3D11* kernel, std.false_type typeTag)
         {
         }
 
@@ -688,7 +688,7 @@ namespace FilterLibNet
             return (brarerix.filter.@base.image_type*)((byte*)_Dest + byteCount);
         }
 
-        internal static unsafe void EmplaceBack(std.yn* self, std.gr* value)
+        internal static unsafe void EmplaceBack(std._Uninitialized_backout_basic_string* self, std.basic_string* value)
         {
             // Builds the new element at the current end pointer (offset 4), then advances the end
             // by 24, the element stride. The end moves only after ConstructString returns, so if
@@ -704,7 +704,7 @@ namespace FilterLibNet
             return (float*)((byte*)_Dest + byteCount);
         }
 
-        internal static unsafe void DestroyElement(std.xd* allocator, brarerix.filter.filter_factory* _Ptr)
+        internal static unsafe void DestroyElement(std.allocator_filter_factory* allocator, brarerix.filter.filter_factory* _Ptr)
         {
             DestroyMember((std.wy*)((byte*)_Ptr + 16));
         }
@@ -855,7 +855,7 @@ namespace FilterLibNet
             return _Arg;
         }
 
-        internal static unsafe void InvokeTarget(FilterLibNet.list_param.__l2.setter* _Obj, std.gr* value)
+        internal static unsafe void InvokeTarget(FilterLibNet.list_param.__l2.setter* _Obj, std.basic_string* value)
         {
             SetListValue(_Obj, value);
         }
@@ -865,16 +865,16 @@ namespace FilterLibNet
             return _Arg;
         }
 
-        internal static unsafe void SetSharedFromThis(std.mi* owner, brarerix.filter.@base.buffer_handle* handle, std.fe typeTag)
+        internal static unsafe void SetSharedFromThis(std.shared_ptr_buffer_handle* owner, brarerix.filter.@base.buffer_handle* handle, std.false_type typeTag)
         {
         }
 
-        internal static unsafe std.kn* ForwardArg(std.kn* _Arg)
+        internal static unsafe std.shared_ptr* ForwardArg(std.shared_ptr* _Arg)
         {
             return _Arg;
         }
 
-        internal static unsafe std.gr* ForwardArg(std.gr* _Arg)
+        internal static unsafe std.basic_string* ForwardArg(std.basic_string* _Arg)
         {
             return _Arg;
         }

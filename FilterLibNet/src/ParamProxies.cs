@@ -26,7 +26,7 @@ namespace FilterLibNet
     /// </summary>
     internal struct list_param_proxy
     {
-        internal std.gr value;
+        internal std.basic_string value;
     }
 
     internal struct NativeFilterKernelCPU

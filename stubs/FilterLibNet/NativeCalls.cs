@@ -23,22 +23,22 @@ namespace FilterLibNet
             Marshal.FreeHGlobal((IntPtr)p);
         }
 
-        internal static unsafe void DeleteListProxy(std.og* allocator, int proxy)
+        internal static unsafe void DeleteListProxy(std.default_delete_list_param_proxy* allocator, int proxy)
         {
             delete((void*)proxy, (uint)sizeof(list_param_proxy));
         }
 
-        internal static unsafe void DeleteBoolProxy(std.oi* allocator, int proxy)
+        internal static unsafe void DeleteBoolProxy(std.default_delete_bool_param_proxy* allocator, int proxy)
         {
             delete((void*)proxy, (uint)sizeof(bool_param_proxy));
         }
 
-        internal static unsafe void DeleteFloatProxy(std.ok* allocator, int proxy)
+        internal static unsafe void DeleteFloatProxy(std.default_delete_float_param_proxy* allocator, int proxy)
         {
             delete((void*)proxy, (uint)sizeof(float_param_proxy));
         }
 
-        internal static unsafe void DeleteIntProxy(std.om* allocator, int proxy)
+        internal static unsafe void DeleteIntProxy(std.default_delete_int_param_proxy* allocator, int proxy)
         {
             delete((void*)proxy, (uint)sizeof(int_param_proxy));
         }
@@ -61,37 +61,37 @@ namespace FilterLibNet
         /// </summary>
         internal static unsafe void DestroyMember(std.wy* member)
         {
-            DeletingDestructor((std.kn*)member, 0u);
+            DeletingDestructor((std.shared_ptr*)member, 0u);
         }
 
         internal static unsafe void DestroyIntProxyRange(int first, int last, int allocator)
         {
-            for (; first != last; first += 4) DeletingDestructor((std.ji*)first, 0u);
+            for (; first != last; first += 4) DeletingDestructor((std.unique_ptr_int_param_proxy*)first, 0u);
         }
 
         internal static unsafe void DestroyFloatProxyRange(int first, int last, int allocator)
         {
-            for (; first != last; first += 4) DeletingDestructor((std.jg*)first, 0u);
+            for (; first != last; first += 4) DeletingDestructor((std.unique_ptr_float_param_proxy*)first, 0u);
         }
 
         internal static unsafe void DestroyBoolProxyRange(int first, int last, int allocator)
         {
-            for (; first != last; first += 4) DeletingDestructor((std.je*)first, 0u);
+            for (; first != last; first += 4) DeletingDestructor((std.unique_ptr_bool_param_proxy*)first, 0u);
         }
 
         internal static unsafe void DestroyListProxyRange(int first, int last, int allocator)
         {
-            for (; first != last; first += 4) DeletingDestructor((std.jc*)first, 0u);
+            for (; first != last; first += 4) DeletingDestructor((std.unique_ptr_list_param_proxy*)first, 0u);
         }
 
         internal static unsafe void DestroySharedPtrRange(int first, int last, int allocator)
         {
-            for (; first != last; first += 8) DeletingDestructor((std.kn*)first, 0u);
+            for (; first != last; first += 8) DeletingDestructor((std.shared_ptr*)first, 0u);
         }
 
-        internal static unsafe void ConstructString(int dest, std.gr* value)
+        internal static unsafe void ConstructString(int dest, std.basic_string* value)
         {
-            *(std.gr*)dest = *value;
+            *(std.basic_string*)dest = *value;
         }
     }
 }
