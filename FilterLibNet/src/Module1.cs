@@ -142,10 +142,10 @@ namespace FilterLibNet
             // difference turns into a very large unsigned count. An empty range copies nothing and
             // returns _Dest. For example, 3 elements of 4 bytes give byteCount 12, and the result
             // is _Dest + 12, one past the last element written.
-            uint byteCount = (uint)(int)((byte*)_Last - (byte*)_First);
+            uint byteCount = (uint)((byte*)_Last - (byte*)_First);
             // memmove is used rather than a plain copy so that overlapping source and destination
             // ranges still come out right.
-            memmove((void*)_Dest, (void*)_First, byteCount);
+            memmove(_Dest, _First, byteCount);
             return (brarerix.filter.@base.image_type*)((byte*)_Dest + byteCount);
         }
 
@@ -176,8 +176,8 @@ namespace FilterLibNet
 
         internal static unsafe float* UninitializedMove(float* _First, float* _Last, float* _Dest, std.allocator_float* allocator, std._Really_trivial_ptr_iterator_tag category, std.true_type trivial)
         {
-            uint byteCount = (uint)(int)((byte*)_Last - (byte*)_First);
-            memmove((void*)_Dest, (void*)_First, byteCount);
+            uint byteCount = (uint)((byte*)_Last - (byte*)_First);
+            memmove(_Dest, _First, byteCount);
             return (float*)((byte*)_Dest + byteCount);
         }
 
@@ -304,10 +304,10 @@ namespace FilterLibNet
             // block gets torn down.
             if ((flags & 1u) != 0u)
             {
-                delete((void*)self, 4u);
+                delete(self, 4u);
             }
 
-            return (void*)self;
+            return self;
         }
 
         internal static unsafe void* DeletingDestructor(std.unique_ptr_bool_param_proxy* self, uint flags)
@@ -320,10 +320,10 @@ namespace FilterLibNet
 
             if ((flags & 1u) != 0u)
             {
-                delete((void*)self, 4u);
+                delete(self, 4u);
             }
 
-            return (void*)self;
+            return self;
         }
 
         internal static unsafe void* DeletingDestructor(std.unique_ptr_float_param_proxy* self, uint flags)
@@ -336,10 +336,10 @@ namespace FilterLibNet
 
             if ((flags & 1u) != 0u)
             {
-                delete((void*)self, 4u);
+                delete(self, 4u);
             }
 
-            return (void*)self;
+            return self;
         }
 
         internal static unsafe void* DeletingDestructor(std.unique_ptr_int_param_proxy* self, uint flags)
@@ -352,10 +352,10 @@ namespace FilterLibNet
 
             if ((flags & 1u) != 0u)
             {
-                delete((void*)self, 4u);
+                delete(self, 4u);
             }
 
-            return (void*)self;
+            return self;
         }
 
         internal static unsafe void* DeletingDestructor(std.shared_ptr* self, uint flags)
@@ -370,10 +370,10 @@ namespace FilterLibNet
 
             if ((flags & 1u) != 0u)
             {
-                delete((void*)self, 8u);
+                delete(self, 8u);
             }
 
-            return (void*)self;
+            return self;
         }
 
         internal static unsafe std.su* InitEmpty(std.su* self)
@@ -601,8 +601,7 @@ namespace FilterLibNet
 
         internal static unsafe void InvokeLambda(FilterLibNet.float_param.__l2.setter* self, float* value)
         {
-            float newValue = *value;
-            SetFloatValue(*(int*)((byte*)self + 4), newValue);
+            SetFloatValue(*(int*)((byte*)self + 4), *value);
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
@@ -683,8 +682,8 @@ namespace FilterLibNet
         /// </summary>
         internal static unsafe brarerix.filter.@base.image_type* CopyTrivial(brarerix.filter.@base.image_type* _First, brarerix.filter.@base.image_type* _Last, brarerix.filter.@base.image_type* _Dest)
         {
-            uint byteCount = (uint)(int)((byte*)_Last - (byte*)_First);
-            memmove((void*)_Dest, (void*)_First, byteCount);
+            uint byteCount = (uint)((byte*)_Last - (byte*)_First);
+            memmove(_Dest, _First, byteCount);
             return (brarerix.filter.@base.image_type*)((byte*)_Dest + byteCount);
         }
 
@@ -699,8 +698,8 @@ namespace FilterLibNet
 
         internal static unsafe float* CopyTrivial(float* _First, float* _Last, float* _Dest)
         {
-            uint byteCount = (uint)(int)((byte*)_Last - (byte*)_First);
-            memmove((void*)_Dest, (void*)_First, byteCount);
+            uint byteCount = (uint)((byte*)_Last - (byte*)_First);
+            memmove(_Dest, _First, byteCount);
             return (float*)((byte*)_Dest + byteCount);
         }
 
@@ -782,10 +781,10 @@ namespace FilterLibNet
             DestroyMember((std.wy*)((byte*)self + 16));
             if ((flags & 1u) != 0u)
             {
-                delete((void*)self, 56u);
+                delete(self, 56u);
             }
 
-            return (void*)self;
+            return self;
         }
 
         internal static unsafe FilterLibNet.int_param.__l2.setter* MoveArg(FilterLibNet.int_param.__l2.setter* _Arg)
@@ -815,8 +814,7 @@ namespace FilterLibNet
 
         internal static unsafe void InvokeTarget(FilterLibNet.float_param.__l2.setter* _Obj, float* value)
         {
-            float newValue = *value;
-            SetFloatValue(*(int*)((byte*)_Obj + 4), newValue);
+            SetFloatValue(*(int*)((byte*)_Obj + 4), *value);
         }
 
         internal static unsafe FilterLibNet.float_param.__l2.getter* MoveArg(FilterLibNet.float_param.__l2.getter* _Arg)
@@ -891,8 +889,7 @@ namespace FilterLibNet
 
         internal static unsafe void DoCall(FilterLibNet.float_param.__l2.setter* _Obj, float* value)
         {
-            float newValue = *value;
-            SetFloatValue(*(int*)((byte*)_Obj + 4), newValue);
+            SetFloatValue(*(int*)((byte*)_Obj + 4), *value);
         }
 
         internal static unsafe float DoCall(FilterLibNet.float_param.__l2.getter* _Obj)
