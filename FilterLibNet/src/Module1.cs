@@ -1,4 +1,3 @@
-#pragma warning disable 105
 using CrtImplementationDetails;
 using System;
 using System.Diagnostics;
@@ -7,7 +6,6 @@ using System.Runtime.ConstrainedExecution;
 using System.Runtime.InteropServices;
 using System.Security;
 using System.Threading;
-#pragma warning restore 105
 
 namespace FilterLibNet
 {

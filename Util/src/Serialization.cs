@@ -94,7 +94,6 @@ namespace Util
                     }
                     else
                     {
-                        Path.GetInvalidFileNameChars();
                         if (Path.GetInvalidFileNameChars().Any(c => filename.Contains(c.ToString()))) return false;
                     }
                 }
