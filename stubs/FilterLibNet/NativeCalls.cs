@@ -23,22 +23,22 @@ namespace FilterLibNet
             Marshal.FreeHGlobal((IntPtr)p);
         }
 
-        internal static unsafe void DeleteListProxy(std.default_delete_list_param_proxy* allocator, int proxy)
+        internal static unsafe void DeleteListProxy(std.default_delete_list_param_proxy* deleter, int proxy)
         {
             delete((void*)proxy, (uint)sizeof(list_param_proxy));
         }
 
-        internal static unsafe void DeleteBoolProxy(std.default_delete_bool_param_proxy* allocator, int proxy)
+        internal static unsafe void DeleteBoolProxy(std.default_delete_bool_param_proxy* deleter, int proxy)
         {
             delete((void*)proxy, (uint)sizeof(bool_param_proxy));
         }
 
-        internal static unsafe void DeleteFloatProxy(std.default_delete_float_param_proxy* allocator, int proxy)
+        internal static unsafe void DeleteFloatProxy(std.default_delete_float_param_proxy* deleter, int proxy)
         {
             delete((void*)proxy, (uint)sizeof(float_param_proxy));
         }
 
-        internal static unsafe void DeleteIntProxy(std.default_delete_int_param_proxy* allocator, int proxy)
+        internal static unsafe void DeleteIntProxy(std.default_delete_int_param_proxy* deleter, int proxy)
         {
             delete((void*)proxy, (uint)sizeof(int_param_proxy));
         }
